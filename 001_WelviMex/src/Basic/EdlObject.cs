@@ -1,0 +1,10 @@
+using System;
+
+namespace WelviMex.Basic
+{
+    [Serializable]
+    public class EdlObject : INPCBase
+    {
+
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using WelviMex.ZenmeLia.Codebook.Application;
+
+namespace WelviMex.Common
+{
+    public class CommonMethods
+    {
+        /// <summary>
+        /// ImageNoRaw matches the open filter, ImageInclRaw the wider filter with raw formats, and
+        /// ImageRaw only what lies in the wider filter alone.
+        /// </summary>
+        public enum ImageFileType
+        {
+            ImageNoRaw,
+            ImageInclRaw,
+            ImageRaw
+        }
+
+        /// <summary>
+        /// All user settings live under one HKCU key, which is created on the first write.
+        /// </summary>
+        public static void UserSettingsWrite(string key, object o)
+        {
+            RegistryUtils.WriteValue(RegistryRootKeys.HKEY_CURRENT_USER, "Software\\Northwind Soft\\Colymp", key, o, createIfNotExist: true);
+        }
+
+        public static object UserSettingsRead(string key, object defaultVal)
+        {
+            return RegistryUtils.ReadValue(RegistryRootKeys.HKEY_CURRENT_USER, "Software\\Northwind Soft\\Colymp", key, defaultVal);
+        }
+
+        public static void UserSettingsSetShowPrintPreview(bool showPrintPreview)
+        {
+            // Stored as 1 or 0 because the read side expects an int.
+            UserSettingsWrite("ShowPrintPreview", showPrintPreview ? 1 : 0);
+        }
+
+        public static bool UserSettingsGetShowPrintPreview()
+        {
+            // Defaults to shown (1) when the value is absent or is not a DWORD.
+            int valueOrDefault = (UserSettingsRead("ShowPrintPreview", null) as int?).GetValueOrDefault(1);
+            return valueOrDefault != 0;
+        }
+
+        public static bool IsImageFile(string fileName, ImageFileType imgFileType)
+        {
+            string text = System.IO.Path.GetExtension(fileName).ToLower();
+            // Extensions shorter than three characters including the dot, such as ".a" or an empty
+            // one, never count as images.
+            if (text.Length < 3)
+            {
+                return false;
+            }
+            // Contains here is whatever the filter type offers; on a single filter string it is a
+            // substring match, so a short extension that appears inside another pattern also
+            // matches.
+            bool num = GlobalCnsts.ImageFilterOpen.Contains(text);
+            bool flag = GlobalCnsts.ImageFilterInclRaw.Contains(text);
+            switch (imgFileType)
+            {
+                case ImageFileType.ImageNoRaw:
+                    return num;
+                case ImageFileType.ImageInclRaw:
+                    return flag;
+                case ImageFileType.ImageRaw:
+                    return flag && !num;
+                default:
+                    return false;
+            }
+        }
+
+        public static bool IsPcfFile(string fileName)
+        {
+            return System.IO.Path.GetExtension(fileName).ToLower() == ".pcf";
+        }
+    }
+}

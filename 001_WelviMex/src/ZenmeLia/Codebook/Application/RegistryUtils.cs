@@ -1,0 +1,131 @@
+using System;
+using WelviMex.Basic.Properties;
+using Microsoft.Win32;
+
+namespace WelviMex.ZenmeLia.Codebook.Application
+{
+	/// <summary>
+	/// Static helpers over the registry that take a root given as RegistryRootKeys and a
+	/// backslash-separated path below it.
+	/// </summary>
+	public class RegistryUtils
+	{
+		/// <summary>
+		/// Returns null for a root with no matching case, so callers then fail when they open a
+		/// subkey.
+		/// </summary>
+		private static RegistryKey GetBaseKey(RegistryRootKeys rootKey)
+		{
+			RegistryKey registryKey = null;
+			switch (rootKey)
+			{
+			case RegistryRootKeys.HKEY_CLASSES_ROOT:
+				registryKey = Registry.ClassesRoot;
+				break;
+			case RegistryRootKeys.HKEY_CURRENT_CONFIG:
+				registryKey = Registry.CurrentConfig;
+				break;
+			case RegistryRootKeys.HKEY_CURRENT_USER:
+				registryKey = Registry.CurrentUser;
+				break;
+			case RegistryRootKeys.HKEY_LOCAL_MACHINE:
+				registryKey = Registry.LocalMachine;
+				break;
+			case RegistryRootKeys.HKEY_PERFORMANCE_DATA:
+				registryKey = Registry.PerformanceData;
+				break;
+			case RegistryRootKeys.HKEY_USERS:
+				registryKey = Registry.Users;
+				break;
+			}
+			return registryKey;
+		}
+
+		/// <summary>
+		/// Falls back to defaultValue both when the key is absent and when the value is absent.
+		/// </summary>
+		public static object ReadValue(RegistryRootKeys rootKey, string keyPath, string valueName, object defaultValue)
+		{
+			RegistryKey registryKey = GetBaseKey(rootKey).OpenSubKey(keyPath);
+			object obj = defaultValue;
+			if (registryKey != null)
+			{
+				obj = registryKey.GetValue(valueName, defaultValue);
+			}
+			return obj;
+		}
+
+		/// <summary>
+		/// Walks the path one segment at a time, so with createIfNotExist every missing level is
+		/// created; without it the first missing level leaves the key null and the method throws.
+		/// </summary>
+		public static void WriteValue(RegistryRootKeys rootKey, string keyPath, string valueName, object value, bool createIfNotExist)
+		{	
+			RegistryKey registryKey = GetBaseKey(rootKey);
+			string[] array = keyPath.Split('\\');
+			RegistryKey registryKey2 = null;
+			// Every segment except the last is opened writable and never disposed, so those
+			// handles stay open.
+			for (int i = 0; i < array.Length; i++)
+			{
+				if (registryKey != null)
+				{
+					registryKey2 = registryKey.OpenSubKey(array[i], writable: true);
+					if (registryKey2 == null && createIfNotExist)
+					{
+						registryKey2 = registryKey.CreateSubKey(array[i]);
+					}
+					registryKey = registryKey2;
+				}
+			}
+			if (registryKey != null)
+			{
+				registryKey.SetValue(valueName, value);
+				return;
+			}
+			ThrowKeyNotFound(rootKey, keyPath);
+		}
+
+		private static void ThrowKeyNotFound(RegistryRootKeys rootKey, string keyPath)
+		{
+			throw new Exception(Resources.Error_RegKey_Key + rootKey.ToString() + @"\" + keyPath + Resources.Error_not_found);
+		}
+
+		/// <summary>
+		/// A missing value is ignored, but a missing key throws.
+		/// </summary>
+		public static void DeleteValue(RegistryRootKeys rootKey, string keyPath, string valueName)
+		{
+			RegistryKey registryKey = GetBaseKey(rootKey).OpenSubKey(keyPath, writable: true);
+			if (registryKey != null)
+			{
+				registryKey.DeleteValue(valueName, throwOnMissingValue: false);
+			}
+			else
+			{
+				ThrowKeyNotFound(rootKey, keyPath);
+			}
+		}
+
+		/// <summary>
+		/// Splits at the last backslash, so "A\B\C" deletes subkey "C" under "A\B"; a path without
+		/// a backslash gives -1 and Substring throws.
+		/// </summary>
+		public static void DeleteKey(RegistryRootKeys rootKey, string keyPath)
+		{
+			int num = keyPath.LastIndexOf("\\");
+			string name = keyPath.Substring(0, num);
+			string subkey = keyPath.Substring(num + 1, keyPath.Length - num - 1);
+			RegistryKey registryKey = GetBaseKey(rootKey).OpenSubKey(name, writable: true);
+			if (registryKey != null)
+			{
+				// DeleteSubKey fails when the subkey still has children.
+				registryKey.DeleteSubKey(subkey);
+			}
+			else
+			{
+				ThrowKeyNotFound(rootKey, keyPath);
+			}
+		}
+    }
+}
