@@ -11,6 +11,36 @@ namespace WelviMex.Basic
         private NeighborInfo[] vNeighborInfo;
         protected MultiDim mDimInf;
 
+        /// <summary>
+        /// mDimFlag holds 1 in its first channel where mDimData is to be filled, 0 where it is
+        /// known. Neighbours reach two grid steps in every direction, nearest first.
+        /// </summary>
+        protected FillMultiDim(MultiDim mDimData, MultiDim mDimFlag)
+        {
+            this.mDimData = mDimData;
+            mDimLutDataValid = mDimFlag;
+            mDimInf = new MultiDim(mDimData.InputDim, mDimData.CountPerDim);
+            int n = mDimData.CountPerDim;
+            var neighbors = new System.Collections.Generic.List<NeighborInfo>();
+            int[] rel = Enumerable.Repeat(-2, mDimData.InputDim).ToArray();
+            do
+            {
+                if (rel.All(r => r == 0))
+                    continue;
+                neighbors.Add(new NeighborInfo
+                {
+                    relativIndex = (int[])rel.Clone(),
+                    relativLinIndex = MultiDim.CalcLinIndex(rel, rel.Length, n),
+                    indexLowerLimit = rel.Select(r => Math.Max(0, -r)).ToArray(),
+                    indexUpperLimit = rel.Select(r => n - Math.Max(0, r)).ToArray(),
+                    dist = Math.Sqrt(rel.Sum(r => r * r))
+                });
+            } while (MultiDim.IncrementIndex(rel, -2, 5));
+            vNeighborInfo = neighbors.ToArray();
+            Array.Sort(vNeighborInfo);
+            CalcValidInf();
+        }
+
         private bool CalcValidInf()
         {
             int[] mIndex = new int[mDimInf.InputDim];

@@ -56,7 +56,7 @@ namespace WelviMex.Basic
         }
 
 
-        public static void ExceptionMessageBox(Exception ex, string text, string caption)
+        public static void ExceptionMessageBox(this Exception ex, string text, string caption)
         {
             MessageBox.Show(text + System.Environment.NewLine
                 + System.Environment.NewLine + ex.Message + System.Environment.NewLine
@@ -71,7 +71,7 @@ namespace WelviMex.Basic
         }
 
 
-        public static void ExceptionMessageBox(Exception ex)
+        public static void ExceptionMessageBox(this Exception ex)
         {
             ExceptionMessageBoxDefaultText(ex, "");
         }
@@ -85,7 +85,7 @@ namespace WelviMex.Basic
         /// <param name="lower"></param>
         /// <param name="higher"></param>
         /// <returns></returns>
-        public static T Bound<T>(T input, T lower, T higher) where T : IComparable<T>
+        public static T Bound<T>(this T input, T lower, T higher) where T : IComparable<T>
         {
             // If lower is greater than higher, lower is returned for inputs below it.
             if (input.CompareTo(lower) < 0)
@@ -146,7 +146,7 @@ namespace WelviMex.Basic
         }
 
 
-        public static Vector CreateVectFromArray<T>(T[] arr)
+        public static Vector CreateVectFromArray<T>(this T[] arr)
         {
             Vector v = new Vector(arr.Length);
             for (int i = 0; i < arr.Length; i++)
@@ -650,7 +650,7 @@ namespace WelviMex.Basic
 
 
 
-        public static void EnsureFolderInFileNamePath(string path)
+        public static void EnsureFolderInFileNamePath(this string path)
         {
             EnsureDirectory(Path.GetDirectoryName(path));
         }

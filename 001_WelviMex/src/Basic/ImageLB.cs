@@ -87,7 +87,7 @@ namespace WelviMex.Basic
 			}
 			catch (Exception ex)
 			{
-				ErrorDialog.ExceptionMessageBox(ex, Properties.Resources.Error_Unable_to_convert_image_to_col, Properties.Resources.Error_colymp_Error);
+				HeMe.ExceptionMessageBox(ex, Properties.Resources.Error_Unable_to_convert_image_to_col, Properties.Resources.Error_colymp_Error);
 				// On any error the caller gets the unconverted original, after the user has been
 				// shown the message.
 				bitmap = this.bitmap;

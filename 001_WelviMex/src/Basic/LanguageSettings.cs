@@ -41,16 +41,16 @@ namespace WelviMex.Basic
 		public static LanguageUI  UserSettLangUI
 		{
 			// A missing or non-integer stored value reads as 0, which is eAuto.
-			get { return (LanguageUI)(CommonMethods.UserSettingsRead(cUserSett_LangUI, null) as int? ?? 0); }
-			set { CommonMethods.UserSettingsWrite(cUserSett_LangUI, (int)value); }
+			get { return (LanguageUI)(CommonMethods.UserSettingsRead(GlobalCnsts.languageSettingKey, null) as int? ?? 0); }
+			set { CommonMethods.UserSettingsWrite(GlobalCnsts.languageSettingKey, (int)value); }
 		}
 
 		public static LanguageManual  UserSettLangManual
 		{
 			// A missing or non-integer stored value reads as 0, which is eDefault and selects the
 			// German manual.
-			get { return (LanguageManual)(CommonMethods.UserSettingsRead(cUserSett_LangManual, null) as int? ?? 0); }
-			set { CommonMethods.UserSettingsWrite(cUserSett_LangManual, (int)value); }
+			get { return (LanguageManual)(CommonMethods.UserSettingsRead(GlobalCnsts.languageManualKey, null) as int? ?? 0); }
+			set { CommonMethods.UserSettingsWrite(GlobalCnsts.languageManualKey, (int)value); }
 		}
 
 		public static string GetManualFilePath(string sDocFilePath, LanguageManual manual)

@@ -8,6 +8,16 @@ namespace WelviMex.Basic
 	{
 		MultiDim lut;
 
+		/// <summary>
+		/// Starts unmorphed: a 2 x 2 grid holding the corners of the unit square.
+		/// </summary>
+		public Morphing()
+		{
+			lut = new MultiDim(2, 2);
+			for (int i = 0; i < lut.CalcLutLength(); i++)
+				lut[i] = lut.CalcMDimIndex(i).CreateVectFromArray();
+		}
+
 
 		public Vector OrigToMorphed(Vector orig)
 		{

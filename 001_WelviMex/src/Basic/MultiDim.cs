@@ -558,7 +558,7 @@ namespace WelviMex.Basic
         /// <summary>
         /// Gets/ sets element by multiDimIndex
         /// </summary>
-        public Vector this[int[] multiDimIndex]
+        public Vector this[params int[] multiDimIndex]
         {
             get
             {

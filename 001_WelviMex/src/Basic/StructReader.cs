@@ -131,11 +131,11 @@ namespace WelviMex.Basic
                     object o = fieldInfo.GetValue(oObject);
 
                     // A fixed size attribute sets the length of the next array field read.
-                    Attribute sizeAttribute = Attribute.GetCustomAttribute(fieldInfo, typeof(SerializeAsSize), false);
+                    Attribute sizeAttribute = Attribute.GetCustomAttribute(fieldInfo, typeof(ArraySize), false);
 
                     if (sizeAttribute != null)
                     {
-                        u32SizeVar = ((SerializeAsSize)sizeAttribute).GetSize();
+                        u32SizeVar = ((ArraySize)sizeAttribute).GetSize();
                         bIsSizeVar = true;
                     }
 
@@ -152,9 +152,8 @@ namespace WelviMex.Basic
                     if (o == null && !fieldInfo.FieldType.IsArray)
                         o = Activator.CreateInstance(fieldInfo.FieldType);
 
-                    // These are the XmlIgnore fields. We skip them, as they get filled out by the 
-                    // ParseCustom functions
-                    if (fieldInfo.IsDefined(typeof(SkipXML), false))
+                    // The optional trailing fields (ArraySizeExtensible) are not read.
+                    if (fieldInfo.IsDefined(typeof(ArraySizeExtensible), false))
                         continue;
 
                     // A null array field with no pending size is skipped and reads no bytes.
@@ -165,7 +164,7 @@ namespace WelviMex.Basic
 
                         // A count field sets the length of the array that follows it, so the count
                         // must be declared directly before that array.
-                        if (fieldInfo.IsDefined(typeof(SerializeAsCount), false))
+                        if (fieldInfo.IsDefined(typeof(ArrayCount), false))
                         {
                             if (fieldInfo.FieldType == typeof(UInt16) || fieldInfo.FieldType == typeof(UInt32) || fieldInfo.FieldType == typeof(Int16) || fieldInfo.FieldType == typeof(Int32) || fieldInfo.FieldType == typeof(Byte))
                             {

@@ -127,7 +127,7 @@ namespace WelviMex.Basic
             {
                 foreach (FieldInfo fieldInfo in type.GetFields())
                 {
-                    if (fieldInfo.IsDefined(typeof(SerializeAsCount), false))
+                    if (fieldInfo.IsDefined(typeof(ArrayCount), false))
                     {
                         // Only a UInt32 count is checked against its array here, while the reader
                         // also accepts smaller integer counts.
@@ -140,10 +140,10 @@ namespace WelviMex.Basic
                     else
                     {
                         // Handle the var size from before
-                        Attribute sizeAttribute = Attribute.GetCustomAttribute(fieldInfo, typeof(SerializeAsSize), false);
+                        Attribute sizeAttribute = Attribute.GetCustomAttribute(fieldInfo, typeof(ArraySize), false);
                         if (sizeAttribute != null)
                         {
-                            u32SizeVar = ((SerializeAsSize)sizeAttribute).GetSize();
+                            u32SizeVar = ((ArraySize)sizeAttribute).GetSize();
                             if (fieldInfo.GetValue(oObject) == null)
                             {
                                 // A null fixed-size array is replaced by a zero-filled one of the

@@ -1,5 +1,4 @@
 using System.Net.Http.Headers;
-using WelviMex.Basic.Point3DLib;
 using MathNet.Numerics.LinearAlgebra;
 
 namespace WelviMex.ProfilerBasic

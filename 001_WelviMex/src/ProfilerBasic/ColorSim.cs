@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using WelviMex.Basic;
-using WelviMex.Basic.Point3DLib;
 using MathNet.Numerics.LinearAlgebra;
 
 namespace WelviMex.ProfilerBasic

@@ -35,14 +35,42 @@ namespace WelviMex.ProfilerBasic
         private double loopGuardAverage;
 
         /// <summary>
+        /// Fills the Lab cell table (lutSize cells per axis) from the simulation sampled on an RGB
+        /// grid of divLab * lutSize points per axis.
+        /// </summary>
+        public InvertSimDirect(IColorSim simObject, int lutSize, ProgressItem progress)
+        {
+            this.simObject = simObject;
+            divLabStep = lutSize;
+            lutColorForSim = new ColorItem[MultiDim.CalcLutLength(3, divLabStep)];
+            int nRgb = divLab * lutSize;
+            progress.Maximum = nRgb;
+            int[] index = new int[3];
+            do
+            {
+                ColorItem item;
+                item.rgb = index.CreateVectFromArray() / (nRgb - 1);
+                item.lab = simObject.SimulateLabAt(item.rgb);
+                item.dE = 0;
+                SetColorForSimLut(item.lab, item);
+                if (index[1] == 0 && index[2] == 0)
+                {
+                    progress.Value = index[0] + 1;
+                    if (progress.IsCanceled)
+                        return;
+                }
+            } while (MultiDim.IncrementIndex(index, 0, nRgb));
+        }
+
+        /// <summary>
         /// Keeps, per quantized Lab cell, the sample whose Lab lies nearest that cell's centre; a
         /// null lab marks a cell no sample has reached yet.
         /// </summary>
         private void SetColorForSimLut(Vector v, ColorItem insideColor)
         {
-            int[] index = v.QuantizeLabToIndex(divLabStep);
-            insideColor.dE = (index.CalcLabFromIndex(divLabStep) - insideColor.lab).Norm();
-            int linIndex = index.CalcLinIndex(3, divLabStep);
+            int[] index = FillLabLut.QuantizeLabToIndex(v, divLabStep);
+            insideColor.dE = (FillLabLut.CalcLabFromIndex(index, divLabStep) - insideColor.lab).Norm();
+            int linIndex = MultiDim.CalcLinIndex(index, 3, divLabStep);
             if (  lutColorForSim[linIndex].lab == null ||
                   lutColorForSim[linIndex].dE > insideColor.dE)
             {
@@ -72,7 +100,7 @@ namespace WelviMex.ProfilerBasic
         /// </summary>
         public override double FindInverse(Vector lab, out Vector result)
         {
-            int linIndex = lab.QuantizeLabToIndex(divLabStep).CalcLinIndex(3, divLabStep);
+            int linIndex = MultiDim.CalcLinIndex(FillLabLut.QuantizeLabToIndex(lab, divLabStep), 3, divLabStep);
 
             // do not interpolate, because we are at the marginal or out of the gamut.
             if (lutColorForSim[linIndex].lab == null )

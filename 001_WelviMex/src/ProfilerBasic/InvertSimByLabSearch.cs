@@ -26,7 +26,7 @@ namespace WelviMex.ProfilerBasic
 
             for (; ; )
             {
-                rgb = simObject.LabCalc.LabToXyz(labInit * 0.9).XyzToSrgb();
+                rgb = ColorCalc.XyzToSrgb(simObject.LabCalc.LabToXyz(labInit * 0.9));
                 rgb.Bound(0, 1);
                 Vector rgbSim = simObject.SimulateLabAt(rgb);
                 dE = (labTarget - rgbSim).Norm();

@@ -2,7 +2,6 @@ using System;
 using System.Net.Http.Headers;
 using WelviMex.Basic;
 using WelviMex.Basic.Icc;
-using WelviMex.Basic.Point3DLib;
 using MathNet.Numerics.LinearAlgebra;
 
 namespace WelviMex.ProfilerBasic

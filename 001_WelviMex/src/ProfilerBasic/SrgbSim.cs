@@ -1,6 +1,5 @@
 using System.Net.Http.Headers;
 using WelviMex.Basic;
-using WelviMex.Basic.Point3DLib;
 using MathNet.Numerics.LinearAlgebra;
 
 namespace WelviMex.ProfilerBasic

@@ -3,6 +3,7 @@ using System.Linq;
 
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Matrix = MathNet.Numerics.LinearAlgebra.Matrix;
 using System.IO;
 
 using System.Security.Cryptography;
@@ -463,16 +464,15 @@ namespace WelviMex.Basic.Icc
 	[Serializable]
 	public class IccTagXYZ : IccTag
 	{
-		Vector xyz;
+		// Initialised before the base constructor, which parses the tag.
+		Vector xyz = new Vector(3);
 
 		public IccTagXYZ(IccFormat.icTagSignature sig, byte[] bin) : base(sig, bin)
 		{
-			xyz = new Vector(3);
 		}
 
 		public IccTagXYZ(IccFormat.icTagSignature sig) : base(sig)
 		{
-			xyz = new Vector(3);
 		}
 		public override void ParseBinData()
 		{
@@ -524,15 +524,14 @@ namespace WelviMex.Basic.Icc
 		byte[][] outputTables;
 		byte clutPoints;
 		byte[] clut;
-		Matrix eMatrix;
+		// Identity 3x3 matrix, kept when nothing is parsed; initialised before the base
+		// constructor, which parses the tag.
+		Matrix eMatrix = new Matrix(3, 1.0);
 		public IccTagLut8(IccFormat.icTagSignature sig, byte[] bin) : base(sig, bin)
 		{
-			// Identity 3x3 matrix, kept when nothing is parsed.
-			eMatrix = new Matrix(3, 1.0);
 		}
 		public IccTagLut8(IccFormat.icTagSignature sig) : base(sig)
 		{
-			eMatrix = new Matrix(3, 1.0);
 		}
 		public override void ParseBinData()
 		{

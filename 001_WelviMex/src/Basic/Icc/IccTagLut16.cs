@@ -12,24 +12,19 @@ namespace WelviMex.Basic.Icc
         ushort[][] outputTables;
         byte clutPoints;
         ushort[] clut;
-        MathNet.Numerics.LinearAlgebra.Matrix eMatrix;
+        // The e-matrix defaults to the identity until ParseBinData reads it; initialised before
+        // the base constructor, which parses the tag.
+        MathNet.Numerics.LinearAlgebra.Matrix eMatrix = new MathNet.Numerics.LinearAlgebra.Matrix(3, 1.0);
         #endregion
 
-        /// <summary>
-        /// The e-matrix defaults to the identity until ParseBinData reads it.
-        /// </summary>
         public IccTagLut16(IccFormat.icTagSignature sig, byte[] bin)
             : base(sig, bin)
         {
-            //defaults.
-            eMatrix = new MathNet.Numerics.LinearAlgebra.Matrix(3, 1.0);
         }
 
         public IccTagLut16(IccFormat.icTagSignature sig)
             : base(sig)
         {
-            //defaults.
-            eMatrix = new MathNet.Numerics.LinearAlgebra.Matrix(3, 1.0);
         }
 
         override public void ParseBinData()

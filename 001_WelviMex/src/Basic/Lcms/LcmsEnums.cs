@@ -7,6 +7,8 @@ namespace WelviMex.Basic.Lcms
     /// </summary>
     public enum Flags : uint
     {
+        None = 0,
+
         /// <summary>
         /// Disable result cache.
         /// </summary>
@@ -70,5 +72,21 @@ namespace WelviMex.Basic.Lcms
         /// Absolute colorimetric rendering intent.
         /// </summary>
         INTENT_ABSOLUTE_COLORIMETRIC = 3
+    }
+}
+
+namespace WelviMex.Basic.Lcms
+{
+    /// <summary>
+    /// Pixel formats passed to the LCMS engine, built as lcms2.h builds them: colour space
+    /// (PT_RGB 4, PT_XYZ 9) at bit 16, FLOAT at bit 22, DOSWAP at bit 10, SWAPFIRST at bit 14,
+    /// extra channels at bit 7, channels at bit 3, bytes per channel (0 for double) in bits 0..2.
+    /// </summary>
+    public static class Format
+    {
+        public const uint TYPE_BGR_8 = (4 << 16) | (3 << 3) | 1 | (1 << 10);
+        public const uint TYPE_BGRA_8 = (4 << 16) | (1 << 7) | (3 << 3) | 1 | (1 << 10) | (1 << 14);
+        public const uint TYPE_RGB_DBL = (1 << 22) | (4 << 16) | (3 << 3);
+        public const uint TYPE_XYZ_DBL = (1 << 22) | (9 << 16) | (3 << 3);
     }
 }
