@@ -14,7 +14,7 @@ namespace WelviMex.Basic
 
         private static string GetProfilePath(string theFileName)
         {
-            return GetCacheDirectory() + theFileName + ".icc";
+            return System.IO.Path.Combine(GetCacheDirectory(), theFileName + ".icc");
         }
 
         private static bool IsSameFileContent(byte[] theNewArray, string theFileFullpath)

@@ -221,6 +221,10 @@ namespace WelviMex.Common
             myPrinterSettings = new PrinterSettings();
         }
 
+        /// <summary>
+        /// True until the configuration is saved; a loaded one is not new.
+        /// </summary>
+        [field: NonSerialized]
         public bool IsNew { get; set; } = true;
 
         public DateTime Timestamp { get; private set; }
@@ -257,12 +261,23 @@ namespace WelviMex.Common
                 if (myPrinterSettings == null)
                 {
                     myPrinterSettings = new PrinterSettings();
-                    if (printerName != null)
-                        myPrinterSettings.PrinterName = printerName;
-                    myPrinterSettings.DefaultPageSettings.Landscape = landscape;
-                    PaperSize paper = myPrinterSettings.IsValid ? myPrinterSettings.PaperSizes.Cast<PaperSize>().FirstOrDefault(p => p.PaperName == paperName) : null;
-                    if (paper != null)
-                        myPrinterSettings.DefaultPageSettings.PaperSize = paper;
+                    try
+                    {
+                        if (printerName != null)
+                            myPrinterSettings.PrinterName = printerName;
+                    }
+                    catch (NullReferenceException)
+                    {
+                        // Mono throws for a printer that is not installed; the name stays and
+                        // IsValid is false, as elsewhere.
+                    }
+                    if (myPrinterSettings.IsValid)
+                    {
+                        myPrinterSettings.DefaultPageSettings.Landscape = landscape;
+                        PaperSize paper = myPrinterSettings.PaperSizes.Cast<PaperSize>().FirstOrDefault(p => p.PaperName == paperName);
+                        if (paper != null)
+                            myPrinterSettings.DefaultPageSettings.PaperSize = paper;
+                    }
                 }
                 return myPrinterSettings;
             }
@@ -276,8 +291,10 @@ namespace WelviMex.Common
             if (myPrinterSettings == null)
                 return;
             printerName = myPrinterSettings.PrinterName;
+            if (!myPrinterSettings.IsValid)
+                return;
             landscape = myPrinterSettings.DefaultPageSettings.Landscape;
-            paperName = myPrinterSettings.IsValid ? myPrinterSettings.DefaultPageSettings.PaperSize.PaperName : null;
+            paperName = myPrinterSettings.DefaultPageSettings.PaperSize.PaperName;
         }
 
         public static new PrintConfig Load(string fileName) => EdlMRUDoc.Load(fileName) as PrintConfig;

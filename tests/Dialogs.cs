@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Colymp.Tests
+{
+    /// <summary>
+    /// Runs code that may open modal windows (message boxes, dialogs) and closes each one as soon
+    /// as it shows, so that no test waits for a click. Returns the text of every window closed.
+    /// </summary>
+    internal static class Dialogs
+    {
+        public static List<string> CloseAll(Action action)
+        {
+            var closed = new List<string>();
+            using (var timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        closed.Add(form.Text + "|" + string.Join("|", form.Controls.Cast<Control>().Select(c => c.Text)));
+                        form.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return closed;
+        }
+    }
+}
