@@ -14,6 +14,19 @@ namespace WelviMex.Basic
 		private LBBitmap bitmap;
 		private ColorProfileLB profile;
 
+		/// <summary>
+		/// Loads the image with its embedded ICC profile; an image without one is taken as sRGB.
+		/// </summary>
+		public LBBitmapCM(string fileName)
+		{
+			// GDI+ reads the bitmap from its stream later on, so the stream is kept.
+			bitmap = new LBBitmap(new MemoryStream(File.ReadAllBytes(fileName)), true);
+			const int PropertyTagICCProfile = 0x8773;
+			profile = Array.IndexOf(bitmap.NativeBitmap.PropertyIdList, PropertyTagICCProfile) >= 0
+				? new ColorProfileLB(bitmap.NativeBitmap.GetPropertyItem(PropertyTagICCProfile).Value, true)
+				: new ColorProfileLB(ColorProfileLB.eColorSpace.sRGB);
+		}
+
 		public LBBitmap Bitmap { get { return bitmap; } }
 
 		public Bitmap CreateMonitorColorConvertedBitmap()
