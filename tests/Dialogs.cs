@@ -23,7 +23,7 @@ namespace Colymp.Tests
                 {
                     foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                     {
-                        closed.Add(form.Text + "|" + string.Join("|", form.Controls.Cast<Control>().Select(c => c.Text)));
+                        closed.Add(form.Text + "|" + string.Join("|", Texts(form)));
                         form.Close();
                     }
                 };
@@ -32,5 +32,8 @@ namespace Colymp.Tests
             }
             return closed;
         }
+
+        static IEnumerable<string> Texts(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(c => new[] { c.Text }.Concat(Texts(c)));
     }
 }
