@@ -394,7 +394,7 @@ namespace WelviMex.ComServer
         /// <returns></returns>
         public bool GetShowPrintPreview()
         {
-            return CommonMethods.RegGetShowPrintPreview();
+            return CommonMethods.UserSettingsGetShowPrintPreview();
         }
 
 
@@ -404,7 +404,7 @@ namespace WelviMex.ComServer
         /// <param name="showPrintPreview"></param>
         public void SetShowPrintPreview(bool showPrintPreview)
         {
-            CommonMethods.RegSetShowPrintPreview(showPrintPreview);
+            CommonMethods.UserSettingsSetShowPrintPreview(showPrintPreview);
         }
 
     }
