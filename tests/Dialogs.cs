@@ -9,7 +9,7 @@ using Xunit;
 namespace Colymp.Tests
 {
     /// <summary>
-    /// Runs code that may open modal windows (message boxes, dialogs) and closes each one as soon
+    /// Runs code that may open modal windows (message boxes, dialogs) and closes the newest one as soon
     /// as it shows, so that no test waits for a click. Returns the text of every window closed.
     /// </summary>
     internal static class Dialogs
@@ -21,7 +21,8 @@ namespace Colymp.Tests
             {
                 timer.Tick += (s, e) =>
                 {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    Form form = Application.OpenForms.Cast<Form>().LastOrDefault();
+                    if (form != null && form.Visible)
                     {
                         closed.Add(form.Text + "|" + string.Join("|", Texts(form)));
                         form.Close();

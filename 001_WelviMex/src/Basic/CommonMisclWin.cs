@@ -28,7 +28,7 @@ namespace WelviMex.Basic
                 new EnmTextPair(PrintConfig.enmRendIntent.eINTENT_SATURATION,
                     Properties.Resources.RendIntentSaturat),
             };
-            cbRendIntent.ValueMember = "Enm";
+            cbRendIntent.ValueMember = "E";
             cbRendIntent.DisplayMember = "Text";
 
         }

@@ -65,8 +65,7 @@ namespace WelviMex.ProfilerBasic
                 DrawOnePatch(item, nPixPerPatchX, nPixPerPatchY, nPixelRowsTitle, bmp);
             }
 
-            string strDateTime =
-               Basic.Properties.Resources.CalibrationPrint + string.Format(
+            string strDateTime = string.Format(
                Basic.Properties.Resources.CalibrationPrint,
                DateTime.Now.ToShortDateString(),
                DateTime.Now.ToShortTimeString());
