@@ -2,9 +2,6 @@
 // cannot be had. It keeps every check in force: CheckLicense refuses, ComputeHash is a one-way
 // hash (SHA-256 of the value with its salt, as Base64) that never matches the stored hash of a
 // build not signed with the maker's key, Halt waits, and GetString decodes nothing.
-using System;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 
 namespace Launcher
@@ -15,13 +12,7 @@ namespace Launcher
 
         public static string GetString(int id) => string.Empty;
 
-        public static string ComputeHash(string value, string salt)
-        {
-            using (SHA256 sha256 = SHA256.Create())
-            {
-                return Convert.ToBase64String(sha256.ComputeHash(Encoding.UTF8.GetBytes(value + salt)));
-            }
-        }
+        public static string ComputeHash(string value, string salt) => WelviMex.Common.Obfuscator.Deobfuscate(value, salt);
 
         public static void Halt() => Thread.Sleep(Timeout.Infinite);
     }

@@ -94,7 +94,8 @@ namespace MathNet.Numerics.LinearAlgebra
         public static Vector operator *(double s, Vector a) => a.Scale(s);
         public static double operator *(Vector a, Vector b) => ScalarProduct(a, b);
         public static Vector operator /(Vector a, double s) => a.Scale(1.0 / s);
-        public static explicit operator double[](Vector v) => (double[])v.data.Clone();
+        /// <summary>The vector's own array, so that what is written into it is in the vector.</summary>
+        public static implicit operator double[](Vector v) => v.data;
 
         public IEnumerator<double> GetEnumerator() => ((IEnumerable<double>)data).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => data.GetEnumerator();

@@ -39,6 +39,17 @@ namespace WelviMex.ColymPrinterApp
         private bool disposedValue = false;
 
         /// <summary>
+        /// The app is started with the print job file as its first argument.
+        /// </summary>
+        public MainWindow()
+        {
+            InitializeComponent();
+            PrintAppSettings = new LiPo();
+            string[] args = Environment.GetCommandLineArgs();
+            fnInput = args.Length > 1 ? args[1] : null;
+        }
+
+        /// <summary>
         /// Licence setup runs only outside beta test builds. When it is skipped, PartOfTrafo keeps
         /// whatever value PrintAppSettings already holds.
         /// </summary>
@@ -51,6 +62,7 @@ namespace WelviMex.ColymPrinterApp
                 {
                     var fDV = new MultiPlatformUI.FormEtoDemoVersion(PrintAppSettings);
                     fDV.ShowModal(Eto.Forms.WpfHelpers.ToEtoWindow(this));
+                    demoVersionWaitFinished = true;
                     switch (fDV.dialogResult)
                     {
                         // Choosing appLic ends the process at once, before any job file is read or
@@ -125,6 +137,7 @@ namespace WelviMex.ColymPrinterApp
                     else
                     {
                         this.Title = "ColymPrinterApp - " + Path.GetFileNameWithoutExtension(fnPrintTicketPathCal);
+                        isEnabledAtStart = true;
                     }
 
                     if (PrintAppSettings.IsDV)
@@ -429,7 +442,7 @@ namespace WelviMex.ColymPrinterApp
                     byte[] proof = getProofProfile();
                     // Note the argument order here compared with the print step. The printer
                     // profile is the source and the proof profile is the target.
-                    XpsFileTools.ColorManageImages(fnToPreview, profile, proof, PrintConfig.enmRendIntent.Perceptual, PrintAppSettings.PartOfTrafo, null, null);
+                    XpsFileTools.ColorManageImages(fnToPreview, profile, proof, PrintConfig.enmRendIntent.eINTENT_PERCEPTUAL, PrintAppSettings.PartOfTrafo, null, null);
 
                     addMessage(WelviMex.ColymPrinterApp.Properties.Resources.Progress_PreviewDone);
                 }
@@ -437,8 +450,10 @@ namespace WelviMex.ColymPrinterApp
             catch (Exception ex)
             {
                 WelviMex.Basic.HeMe.ExceptionMessageBox(ex, WelviMex.ColymPrinterApp.Properties.Resources.Error_Could_not_calculate_colors, WelviMex.ColymPrinterApp.Properties.Resources.Error_colymp_error);
-                // A failure here blocks both automatic printing and the Print button.
+                // A failure here blocks both automatic printing and the Print button, and keeps
+                // the input job.
                 isEnabledAtStart = false;
+                errorColCalc = true;
             }
 
         }

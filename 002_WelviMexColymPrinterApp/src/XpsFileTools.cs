@@ -301,11 +301,11 @@ namespace WelviMex.ColymPrinterApp
                 Intent intent = 0;
                 switch (renderingIntent)
                 {
-                    case PrintConfig.enmRendIntent.eAbsCol: intent = Intent.ABSOLUTE_COLORIMETRIC; break;
-                    case PrintConfig.enmRendIntent.ePerceptual: intent = Intent.PERCEPTUAL; break;
-                    case PrintConfig.enmRendIntent.eRelCol: intent = Intent.RELATIVE_COLORIMETRIC; break;
-                    case PrintConfig.enmRendIntent.eSaturation: intent = Intent.SATURATION; break;
-                    default: intent = Intent.PERCEPTUAL; break;
+                    case PrintConfig.enmRendIntent.eINTENT_ABSOLUTE_COLORIMETRIC: intent = Intent.INTENT_ABSOLUTE_COLORIMETRIC; break;
+                    case PrintConfig.enmRendIntent.eINTENT_PERCEPTUAL: intent = Intent.INTENT_PERCEPTUAL; break;
+                    case PrintConfig.enmRendIntent.eINTENT_RELATIVE_COLORIMETRIC: intent = Intent.INTENT_RELATIVE_COLORIMETRIC; break;
+                    case PrintConfig.enmRendIntent.eINTENT_SATURATION: intent = Intent.INTENT_SATURATION; break;
+                    default: intent = Intent.INTENT_PERCEPTUAL; break;
                 }
 
                 // Transforms are built once per profile and pixel format and reused for the whole
@@ -391,7 +391,7 @@ namespace WelviMex.ColymPrinterApp
 
                                 // The input and output formats are the same, so the output buffer
                                 // is the same size as the input.
-                                colorTransValue.colorTransOutput = NativeMethods.cmsCreateTransform(profileFrom, formatLcms2, profileTo, formatLcms2, intent, Flags.NOOPTIMIZE);
+                                colorTransValue.colorTransOutput = NativeMethods.cmsCreateTransform(profileFrom, formatLcms2, profileTo, formatLcms2, intent, Flags.cmsFLAGS_NOOPTIMIZE);
                                 if (colorTransValue.colorTransOutput == IntPtr.Zero) throw new Exception(Properties.Resources.Error_Unable_create_ICC_ColorTran);
 
                                 if (feedback != null)
@@ -399,7 +399,7 @@ namespace WelviMex.ColymPrinterApp
                                     colorTransValue.colorCalcRGBToXYZ = new ColorCalcRGBToXYZ(sourceProfile);
                                     // The monitor preview always uses perceptual intent, whatever
                                     // intent was chosen for printing.
-                                    colorTransValue.colorTransMonitor = NativeMethods.cmsCreateTransform(profileFrom, formatLcms2, profileMonitor, formatLcms2, Intent.PERCEPTUAL, Flags.NOOPTIMIZE);
+                                    colorTransValue.colorTransMonitor = NativeMethods.cmsCreateTransform(profileFrom, formatLcms2, profileMonitor, formatLcms2, Intent.INTENT_PERCEPTUAL, Flags.cmsFLAGS_NOOPTIMIZE);
                                 }
                                 dictColorTrans.Add(tag, colorTransValue);
 
@@ -415,7 +415,7 @@ namespace WelviMex.ColymPrinterApp
                                 CalcRGBAverage(bs, ref imgDetail.rgbValues);
                                 Vector vectXYZ = HeMe.NewVect3(0, 0, 0);
                                 colorTransValue.colorCalcRGBToXYZ.DoRGBToXYZ(imgDetail.rgbValues.Scale(1 / 255.0), vectXYZ);
-                                ColorCalcLab cLab = new ColorCalcLab(new WhitePoint(WhitePoint.WPType.White_D50).Xyz);
+                                ColorCalcLab cLab = new ColorCalcLab(new WhitePoint(WhitePoint.WPType.D50White).Xyz);
                                 imgDetail.labValues = cLab.XyzToLab(vectXYZ);
                                 feedback.Add(imgDetail);
                             }
