@@ -70,16 +70,13 @@ namespace Colymp.Tests
         {
             using (FormEdlProf form = WindowWithPdfConfig(out string fileName))
             {
-                var chart = new WelviMex.ProfilerBasic.EdlChart();
-                chart.CreateEquiRGBLayout(4);
+                form.PrintChart();
                 string tiff = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".tif");
-                chart.CreateBitmap(fileName).SaveAsTiff(tiff);
-                form.ChartMeasurement.Chart = chart;
-                form.ChartMeasurement.Morph.GetGridElement(new[] { 0, 0 })[1] = 75.0 / chart.CreateBitmap("").Height;
-                form.ChartMeasurement.Morph.GetGridElement(new[] { 1, 0 })[1] = 75.0 / chart.CreateBitmap("").Height;
+                form.ChartMeasurement.Chart.CreateBitmap(fileName).SaveAsTiff(tiff);
 
                 form.LoadMeasurement(tiff);
                 Assert.True(form.ChartMeasurement.IsMeasured);
+                Assert.All(form.ChartMeasurement.Chart.AllPatchesMeasurement(), patch => Assert.True((patch.MeasureRGB - patch.PrintRGB).Norm() < 0.02));
                 string profileName = form.ConfigBoxed.Pc.IccFileNameInCache;
                 Assert.Equal(Path.GetFileNameWithoutExtension(fileName).Replace("_", "-").Substring(0, 8), profileName.Substring(0, Math.Min(8, profileName.Length)));
                 Assert.True(form.ConfigBoxed.IsBackupDifferent());
