@@ -64,6 +64,21 @@ namespace Colymp.Tests
         }
 
         [Fact]
+        public void RecentFilesListKeepsItsSizeAndDropsTheOldest()
+        {
+            var list = new MruList();
+            for (int i = 0; i < 30; i++)
+                list.AddOrUpdateMruItem("f" + i, "", false, true);
+            Assert.Equal(GlobalCnsts.EdlMaxMruItemsDef, list.Elements.Count);
+            Assert.Equal(0, list.GetIndexOfItem("F29"));
+            Assert.Equal(-1, list.GetIndexOfItem("f4"));
+            Assert.Equal(GlobalCnsts.EdlMaxMruItemsDef - 1, list.AddOrUpdateMruItem("g", "", false, false));
+            Assert.Equal(-1, list.GetIndexOfItem("f5"));
+            Assert.Equal(0, list.AddOrUpdateMruItem("f29", "again", true, false));
+            Assert.Equal("again", list.Elements[0].Description);
+        }
+
+        [Fact]
         public void ChangedConfigurationDiffersFromItsBackup()
         {
             PrintConfigBoxed boxed = SavedPdfConfig(TempPcf());

@@ -142,7 +142,8 @@ namespace WelviMex.Common
 
         /// <summary>
         /// Adds fileName or updates its description; moveToTop puts it first, else a new entry goes
-        /// last. The list keeps GlobalCnsts.EdlMaxMruItemsDef entries. Returns the entry's index.
+        /// last. The list keeps GlobalCnsts.EdlMaxMruItemsDef entries and drops the last one to make
+        /// room. Returns the entry's index.
         /// </summary>
         public int AddOrUpdateMruItem(string fileName, string description, bool updateTimeUsage, bool moveToTop)
         {
@@ -156,7 +157,7 @@ namespace WelviMex.Common
             if (index < 0 || moveToTop)
             {
                 if (Elements.Count >= GlobalCnsts.EdlMaxMruItemsDef)
-                    Elements.RemoveAt(moveToTop ? Elements.Count - 1 : 0);
+                    Elements.RemoveAt(Elements.Count - 1);
                 Elements.Insert(moveToTop ? 0 : Elements.Count, item);
             }
             return Elements.IndexOf(item);
