@@ -103,8 +103,9 @@ namespace WelviMex.EdlProf
         /// <summary>Saves under the configuration's name, asking for one when it has none or when asked.</summary>
         public bool SaveConfig(bool askForNewName)
         {
+            // DoSaveAs updates the backup itself.
             bool saved = askForNewName ? CommonUI.DoSaveAs(configBoxed) : CommonUI.Save(configBoxed.Pc, false);
-            if (saved)
+            if (saved && !askForNewName)
                 configBoxed.UpdateBackup();
             ShowConfig();
             return saved;
