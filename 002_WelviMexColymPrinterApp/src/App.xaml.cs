@@ -21,6 +21,9 @@ namespace WelviMex.ColymPrinterApp
             // The UI culture must be set before the StartupUri window is created, so that resource
             // strings load in the user's chosen language.
             CultureInfo.DefaultThreadCurrentUICulture = LanguageSettings.CultureInfoFromLangSetting(LanguageSettings.UserSettLangUI);
+
+            // Eto's application on its WPF platform, before MainWindow makes the demo-licence dialog.
+            new Eto.Forms.Application(Eto.Platforms.Wpf).Attach();
         }
 
         /// <summary>
