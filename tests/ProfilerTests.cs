@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using WelviMex.ComServer;
 using WelviMex.Common;
 using WelviMex.EdlProf;
@@ -37,6 +38,9 @@ namespace Colymp.Tests
                 Assert.Equal(fileName, form.ConfigBoxed.Pc.FileName);
                 Assert.Equal("PDF test configuration", form.ConfigBoxed.Pc.Description);
                 Assert.Contains(fileName, form.Text);
+                form.Show();
+                ComboBox intents = form.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<ComboBox>().Single();
+                Assert.Equal(PrintConfig.enmRendIntent.eINTENT_RELATIVE_COLORIMETRIC, intents.SelectedValue);
 
                 form.ConfigBoxed.Pc.EdlPrinterPaperInfo.Set("", "", new structSize(), new structRect(), new structSize(-1, -1));
                 Dialogs.CloseAll(form.PrinterChanged);

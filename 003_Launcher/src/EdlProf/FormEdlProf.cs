@@ -73,6 +73,8 @@ namespace WelviMex.EdlProf
             Controls.Add(buttons);
             ClientSize = new Size(800, 600);
             FormClosing += (s, e) => e.Cancel = !CommonUI.IsOkToChange(configBoxed);
+            // The combo box's data binding is live only once the window has loaded.
+            Load += (s, e) => ShowConfig();
         }
 
         static void AddButton(Control parent, string text, Action click)
