@@ -34,15 +34,9 @@ namespace MathNet.Numerics.LinearAlgebra
 
         public int Length => data.Length;
 
-        public double[] GetArray() => data;
-
         public Vector Clone() => new Vector(data);
 
         public double Norm() => Math.Sqrt(ScalarProduct(this, this));
-
-        public Vector Add(Vector other) => Map(other, (a, b) => a + b);
-
-        public Vector Subtract(Vector other) => Map(other, (a, b) => a - b);
 
         public Vector Subtract(double value) => new Vector(data.Select(a => a - value).ToArray());
 
@@ -86,9 +80,8 @@ namespace MathNet.Numerics.LinearAlgebra
                 a[0] * b[1] - a[1] * b[0] });
         }
 
-        public static Vector operator +(Vector a, Vector b) => a.Add(b);
-        public static Vector operator -(Vector a, Vector b) => a.Subtract(b);
-        public static Vector operator -(Vector a) => a.Scale(-1.0);
+        public static Vector operator +(Vector a, Vector b) => a.Map(b, (x, y) => x + y);
+        public static Vector operator -(Vector a, Vector b) => a.Map(b, (x, y) => x - y);
         public static Vector operator -(Vector a, double s) => a.Subtract(s);
         public static Vector operator *(Vector a, double s) => a.Scale(s);
         public static Vector operator *(double s, Vector a) => a.Scale(s);
@@ -99,8 +92,6 @@ namespace MathNet.Numerics.LinearAlgebra
 
         public IEnumerator<double> GetEnumerator() => ((IEnumerable<double>)data).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => data.GetEnumerator();
-
-        public override string ToString() => string.Join(" ", data);
 
         private Vector Map(Vector other, Func<double, double, double> f)
         {

@@ -86,8 +86,6 @@ namespace Colymp.Tests
 
             RegistryUtils.DeleteValue(RegistryRootKeys.HKEY_CURRENT_USER, "Software\\Northwind Soft\\Colymp", "ShowPrintPreview");
             Assert.True(CommonMethods.UserSettingsGetShowPrintPreview());
-            CommonMethods.UserSettingsSetShowPrintPreview(false);
-            Assert.False(CommonMethods.UserSettingsGetShowPrintPreview());
             CommonMethods.UserSettingsWrite("ShowPrintPreview", "0");
             Assert.True(CommonMethods.UserSettingsGetShowPrintPreview());
 

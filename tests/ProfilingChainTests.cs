@@ -5,6 +5,7 @@ using System.Linq;
 using MathNet.Numerics.LinearAlgebra;
 using WelviMex.Basic;
 using WelviMex.Basic.Icc;
+using WelviMex.Basic.Properties;
 using WelviMex.ProfilerBasic;
 using Xunit;
 
@@ -42,21 +43,11 @@ namespace Colymp.Tests
         }
 
         [Fact]
-        public void MeasuringThePerfectPrintGivesBackThePrintedColours()
-        {
-            EdlChart chart = ChartSavedAsTiff(out string tiff);
-            ProfileExample.Program.MakeProfile(chart, tiff, "measure.icc", out _);
-            foreach (IChartPatchRead patch in chart.AllPatchesMeasurement())
-            {
-                Assert.True((patch.MeasureRGB - patch.PrintRGB).Norm() < 0.02, patch.PrintRGB.ToString());
-            }
-        }
-
-        [Fact]
-        public void ProfileFromTheMeasurementOpensInLcmsWithItsWhiteAndBlack()
+        public void MeasuringThePerfectPrintGivesBackThePrintedColoursAndAProfileThatOpensInLcms()
         {
             EdlChart chart = ChartSavedAsTiff(out string tiff);
             byte[] icc = ProfileExample.Program.MakeProfile(chart, tiff, "chain test.icc", out GenIccProfile gen);
+            Assert.All(chart.AllPatchesMeasurement(), patch => Assert.True((patch.MeasureRGB - patch.PrintRGB).Norm() < 0.02));
 
             var profile = new IccProfile();
             profile.ReadProfile(new MemoryStream(icc));
@@ -73,16 +64,24 @@ namespace Colymp.Tests
         }
 
         [Fact]
-        public void ColourManagedImageWithoutEmbeddedProfileIsSrgbOnTheMonitor()
+        public void UntaggedImageIsTakenAsSrgbAndConvertsToAdobeRgb()
         {
-            ChartSavedAsTiff(out string tiff);
-            var image = new LBBitmapCM(tiff);
+            string png = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".png");
+            using (var bmp = new Bitmap(3, 1))
+            {
+                bmp.SetPixel(0, 0, Color.FromArgb(255, 0, 0));
+                bmp.SetPixel(1, 0, Color.FromArgb(0, 255, 0));
+                bmp.SetPixel(2, 0, Color.FromArgb(128, 128, 128));
+                bmp.Save(png);
+            }
+            var image = new LBBitmapCM(png);
             Assert.Equal(new ColorProfileLB(ColorProfileLB.eColorSpace.sRGB).GetDescription(), image.ColorProfile.GetDescription());
-            Bitmap shown = image.CreateMonitorColorConvertedBitmap();
-            Color original = image.Bitmap.NativeBitmap.GetPixel(200, 200), converted = shown.GetPixel(200, 200);
-            Assert.InRange(converted.R - original.R, -2, 2);
-            Assert.InRange(converted.G - original.G, -2, 2);
-            Assert.InRange(converted.B - original.B, -2, 2);
+            Bitmap converted = image.CreateColorConvertedBitmap(Resources.WPF_aRGB);
+            Assert.InRange(converted.GetPixel(0, 0).R, 215, 223);
+            Assert.InRange(converted.GetPixel(0, 0).G, 0, 3);
+            Assert.InRange(converted.GetPixel(1, 0).R, 140, 148);
+            Assert.InRange(converted.GetPixel(1, 0).B, 56, 64);
+            Assert.InRange(converted.GetPixel(2, 0).G, 126, 128);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using WelviMex.Basic;
-using WelviMex.Basic.Lcms;
 using WelviMex.Basic.Properties;
 using Xunit;
 
@@ -21,19 +20,6 @@ namespace Colymp.Tests
             new ColorCalcRGBToXYZ(Resources.WPF_sRGB).DoRGBToXYZ(new[] { 1.0, 1.0, 1.0 }, xyz);
             Assert.Equal(0.9642, xyz[0], 2);
             Assert.Equal(1.0, xyz[1], 2);
-
-            byte[] srgb = Resources.WPF_sRGB, argb = Resources.WPF_aRGB;
-            var hIn = NativeMethods.cmsOpenProfileFromMem(srgb, (uint)srgb.Length);
-            var hOut = NativeMethods.cmsOpenProfileFromMem(argb, (uint)argb.Length);
-            var transform = NativeMethods.cmsCreateTransform(hIn, Format.TYPE_BGR_8, hOut, Format.TYPE_BGR_8, Intent.INTENT_RELATIVE_COLORIMETRIC, Flags.None);
-            var bgr = new byte[3];
-            NativeMethods.cmsDoTransform(transform, new byte[] { 0, 0, 255 }, bgr, 1);
-            NativeMethods.cmsDeleteTransform(transform);
-            NativeMethods.cmsCloseProfile(hIn);
-            NativeMethods.cmsCloseProfile(hOut);
-            Assert.InRange(bgr[2], 215, 223);
-            Assert.InRange(bgr[1], 0, 3);
-            Assert.InRange(bgr[0], 0, 3);
         }
     }
 }
