@@ -28,7 +28,8 @@ namespace WelviMex.EdlProf
         readonly PictureBox pictureMeasurement = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.Zoom };
 
         /// <summary>
-        /// Opens the .pcf given as the first command-line argument, else a new configuration.
+        /// Opens the .pcf given as the first command-line argument, else a new configuration; the
+        /// window shows it once loaded.
         /// </summary>
         public FormEdlProf()
         {
@@ -37,8 +38,6 @@ namespace WelviMex.EdlProf
             string[] args = Environment.GetCommandLineArgs();
             if (args.Length > 1 && CommonMethods.IsPcfFile(args[1]))
                 OpenConfig(args[1]);
-            else
-                ShowConfig();
         }
 
         public PrintConfigBoxed ConfigBoxed => configBoxed;
