@@ -172,25 +172,31 @@ namespace WelviMex.ColymPrinterApp
             // The sequence-level ticket is used unless it lacks CopyCount. Then the first document
             // ticket with a CopyCount wins. If none has one, the last document's ticket is kept.
             doc = new XpsDocument(fileName, FileAccess.ReadWrite);
-            IXpsFixedDocumentSequenceReader fixedDocSeqReader;
-            fixedDocSeqReader = doc.FixedDocumentSequenceReader;
-            printTicketXPS = fixedDocSeqReader.PrintTicket;
-            if (printTicketXPS.CopyCount == null)
+            try
             {
-                foreach (IXpsFixedDocumentReader fdReader in fixedDocSeqReader.FixedDocuments)
+                IXpsFixedDocumentSequenceReader fixedDocSeqReader;
+                fixedDocSeqReader = doc.FixedDocumentSequenceReader;
+                printTicketXPS = fixedDocSeqReader.PrintTicket;
+                if (printTicketXPS.CopyCount == null)
                 {
-                    printTicketXPS = fdReader.PrintTicket;
-                    if (printTicketXPS.CopyCount != null)
+                    foreach (IXpsFixedDocumentReader fdReader in fixedDocSeqReader.FixedDocuments)
                     {
-                        break;
+                        printTicketXPS = fdReader.PrintTicket;
+                        if (printTicketXPS.CopyCount != null)
+                        {
+                            break;
+                        }
                     }
                 }
+                // The ticket is turned into a devmode so the driver's extra header, which carries
+                // the config path, can be read.
+                pConverter = new PrintTicketConverter("Device", 1); // version 1
+                devmode = pConverter.ConvertPrintTicketToDevMode(printTicketXPS, BaseDevModeType.UserDefault);
             }
-            // The ticket is turned into a devmode so the driver's extra header, which carries the
-            // config path, can be read.
-            pConverter = new PrintTicketConverter("Device", 1); // version 1
-            devmode = pConverter.ConvertPrintTicketToDevMode(printTicketXPS, BaseDevModeType.UserDefault);
-            doc.Close();
+            finally
+            {
+                doc.Close();
+            }
             {
                 // The header is read at devmode length minus 648. For example, a 1200-byte devmode
                 // puts it at offset 552.
@@ -274,14 +280,13 @@ namespace WelviMex.ColymPrinterApp
             // Each image stream is rewritten inside the file, so the document must be writable.
             XpsDocument doc;
             doc = new XpsDocument(fileName, FileAccess.ReadWrite);
+            IntPtr profileTo = IntPtr.Zero;
+            IntPtr profileMonitor = IntPtr.Zero;
 
             try
             {
                 IXpsFixedDocumentSequenceReader fixedDocSeqReader = doc.FixedDocumentSequenceReader;
 
-                IntPtr profileTo = IntPtr.Zero;
-
-                IntPtr profileMonitor = IntPtr.Zero;
                 // Output.
                 if (HeMe.LengthOrZero(outputProfile) > 0)
                 {
@@ -295,6 +300,8 @@ namespace WelviMex.ColymPrinterApp
                 // The monitor profile is opened only when feedback is wanted, because only the
                 // preview thumbnails use it.
                 if (feedback != null && HeMe.LengthOrZero(monitorProfile) > 0) profileMonitor = NativeMethods.cmsOpenProfileFromMem(monitorProfile, (uint)monitorProfile.Length);
+                // An empty or unreadable monitor profile gives sRGB, as the output does.
+                if (feedback != null && profileMonitor == IntPtr.Zero) profileMonitor = NativeMethods.cmsCreate_sRGBProfile();
 
 
                 // Any intent not listed falls back to perceptual.
@@ -356,7 +363,7 @@ namespace WelviMex.ColymPrinterApp
                             // reading the description moved it.
                             if (bitmapFrame.ColorContexts != null)
                             {
-                                Stream dummy = bitmapFrame.ColorContexts[0].OpenProfileStream();
+                                using Stream dummy = bitmapFrame.ColorContexts[0].OpenProfileStream();
                                 imgDetail.sColorSpace = IccHelper.GetICCDesc(dummy);
                                 dummy.Seek(0, SeekOrigin.Begin);
                                 tag = new ColorTransKey(HeMe.StreamToArray(dummy),  pxFormat);
@@ -389,23 +396,28 @@ namespace WelviMex.ColymPrinterApp
                                 profileFrom = NativeMethods.cmsOpenProfileFromMem(sourceProfile, (uint)sourceProfile.Length);
                                 if (profileFrom == IntPtr.Zero) throw new Exception(Properties.Resources.Error_Unable_create_InputICCh);
 
-                                // The input and output formats are the same, so the output buffer
-                                // is the same size as the input.
-                                colorTransValue.colorTransOutput = NativeMethods.cmsCreateTransform(profileFrom, formatLcms2, profileTo, formatLcms2, intent, Flags.cmsFLAGS_NOOPTIMIZE);
-                                if (colorTransValue.colorTransOutput == IntPtr.Zero) throw new Exception(Properties.Resources.Error_Unable_create_ICC_ColorTran);
-
-                                if (feedback != null)
+                                try
                                 {
-                                    colorTransValue.colorCalcRGBToXYZ = new ColorCalcRGBToXYZ(sourceProfile);
-                                    // The monitor preview always uses perceptual intent, whatever
-                                    // intent was chosen for printing.
-                                    colorTransValue.colorTransMonitor = NativeMethods.cmsCreateTransform(profileFrom, formatLcms2, profileMonitor, formatLcms2, Intent.INTENT_PERCEPTUAL, Flags.cmsFLAGS_NOOPTIMIZE);
-                                }
-                                dictColorTrans.Add(tag, colorTransValue);
+                                    // The input and output formats are the same, so the output
+                                    // buffer is the same size as the input.
+                                    colorTransValue.colorTransOutput = NativeMethods.cmsCreateTransform(profileFrom, formatLcms2, profileTo, formatLcms2, intent, Flags.cmsFLAGS_NOOPTIMIZE);
+                                    if (colorTransValue.colorTransOutput == IntPtr.Zero) throw new Exception(Properties.Resources.Error_Unable_create_ICC_ColorTran);
 
-                                // The profile can be closed here because the transforms have
-                                // already been created from it.
-                                NativeMethods.cmsCloseProfile(profileFrom);
+                                    if (feedback != null)
+                                    {
+                                        colorTransValue.colorCalcRGBToXYZ = new ColorCalcRGBToXYZ(sourceProfile);
+                                        // The monitor preview always uses perceptual intent,
+                                        // whatever intent was chosen for printing.
+                                        colorTransValue.colorTransMonitor = NativeMethods.cmsCreateTransform(profileFrom, formatLcms2, profileMonitor, formatLcms2, Intent.INTENT_PERCEPTUAL, Flags.cmsFLAGS_NOOPTIMIZE);
+                                    }
+                                    dictColorTrans.Add(tag, colorTransValue);
+                                }
+                                finally
+                                {
+                                    // The profile is closed, also on failure; the transforms made
+                                    // from it no longer need it.
+                                    NativeMethods.cmsCloseProfile(profileFrom);
+                                }
                             }
                             if (feedback != null)
                             {
@@ -516,17 +528,16 @@ namespace WelviMex.ColymPrinterApp
 
                             bitmapEncoder.Frames.Add(BitmapFrame.Create(image));
 
-                            // The new encoding is written from the start of the original image
-                            // stream.
+                            // The new encoding replaces the original image stream, which is cut
+                            // to its length.
                             stream.Position = 0;
                             bitmapEncoder.Save(stream);
+                            stream.SetLength(stream.Position);
                             stream.Close();
                             nImage++;
                         }
                     }
                 }
-                NativeMethods.cmsCloseProfile(profileTo);
-                if (profileMonitor != IntPtr.Zero) NativeMethods.cmsCloseProfile(profileMonitor);
             }
             catch (Exception e)
             {
@@ -534,7 +545,9 @@ namespace WelviMex.ColymPrinterApp
             }
             finally
             {
-                // The document is closed whether the loop succeeds or throws.
+                // The profiles and the document are closed whether the loop succeeds or throws.
+                if (profileTo != IntPtr.Zero) NativeMethods.cmsCloseProfile(profileTo);
+                if (profileMonitor != IntPtr.Zero) NativeMethods.cmsCloseProfile(profileMonitor);
                 doc.Close();
             }
         }
