@@ -300,7 +300,7 @@ namespace WelviMex.ComServer
                 // Profiler is in the same directory as this exe
                 string myAssemblyLocation = System.Reflection.Assembly.GetExecutingAssembly().Location;
 
-                System.Diagnostics.Process p = new System.Diagnostics.Process();
+                using System.Diagnostics.Process p = new System.Diagnostics.Process();
                 p.StartInfo.FileName = Path.Combine (Path.GetDirectoryName(myAssemblyLocation), "colymProfiler.exe");
 
                 // Append pcf file name if valid index was given
