@@ -113,6 +113,8 @@ namespace Colymp.Tests
             Assert.False(CommonMethods.IsImageFile("a.nef", CommonMethods.ImageFileType.ImageNoRaw));
             Assert.True(CommonMethods.IsImageFile("a.nef", CommonMethods.ImageFileType.ImageRaw));
             Assert.False(CommonMethods.IsImageFile("a.jpg", CommonMethods.ImageFileType.ImageRaw));
+            Assert.True(CommonMethods.IsImageFile("a.jpeg", CommonMethods.ImageFileType.ImageNoRaw));
+            Assert.False(CommonMethods.IsImageFile("a.tiff", CommonMethods.ImageFileType.ImageRaw));
             Assert.False(CommonMethods.IsImageFile("a", CommonMethods.ImageFileType.ImageInclRaw));
             Assert.True(CommonMethods.IsPcfFile("x.PCF"));
             Assert.False(CommonMethods.IsPcfFile("x.pcf.bak"));

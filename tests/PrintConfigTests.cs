@@ -45,6 +45,13 @@ namespace Colymp.Tests
             Assert.True(loaded.EdlPrinterPaperInfo.Paper.width > 0);
             Assert.False(string.IsNullOrEmpty(loaded.IccFileNameInCache));
             Assert.False(loaded.IsNew);
+
+            // A file whose saved version is no version number loads, with no note.
+            var latin1 = System.Text.Encoding.GetEncoding(28591);
+            string file = latin1.GetString(File.ReadAllBytes(fileName)), version = (char)HeMe.ExeVersion.Length + HeMe.ExeVersion;
+            Assert.Contains(version, file);
+            File.WriteAllBytes(fileName, latin1.GetBytes(file.Replace(version, version.Substring(0, 1) + "x" + version.Substring(2))));
+            Assert.Empty(Dialogs.CloseAll(() => Assert.Equal("PDF test configuration", CommonUI.Load(fileName).Description)));
         }
 
         [Fact]
@@ -87,6 +94,7 @@ namespace Colymp.Tests
 
             boxed.Pc.MyPrinterSettings.DefaultPageSettings.Landscape = false;
             Assert.True(boxed.IsBackupDifferent());
+            Assert.Empty(Dialogs.CloseAll(() => Assert.True(HeMe.ValueEqual((object)null, null))));
         }
 
         [Fact]

@@ -20,6 +20,10 @@ namespace Colymp.Tests
             new ColorCalcRGBToXYZ(Resources.WPF_sRGB).DoRGBToXYZ(new[] { 1.0, 1.0, 1.0 }, xyz);
             Assert.Equal(0.9642, xyz[0], 2);
             Assert.Equal(1.0, xyz[1], 2);
+
+            // The Lab-to-UPLab placeholder is an identity table in the ICC's 16-bit Lab encoding.
+            var lab = HeMe.NewVect3(50, 20, -30);
+            Assert.True((new WelviMex.ProfilerBasic.MunselSim(null, WelviMex.ProfilerBasic.MunselSim.LoadMunsellLut()).LabToMunsell(lab) - lab).Norm() < 1e-6);
         }
     }
 }

@@ -29,6 +29,14 @@ namespace Colymp.Tests
             Assert.Equal(new[] { 0, 3, 2 }, md.QuantizeToGridRound(HeMe.NewVect3(0.12, 0.63, 0.5)));
             Assert.Throws<MultiDimDimMismatchException>(() => md.CalcInterpol(HeMe.NewVect2(0.5, 0.5)));
 
+            // A changed corner reaches the next interpolation: at 0.45 the corner (2,2,2) weighs 0.8.
+            Vector p45 = new Vector(3, 0.45);
+            md[new[] { 2, 2, 2 }] = md[new[] { 2, 2, 2 }] + HeMe.NewVect3(1, 0, 0);
+            Assert.Equal(Linear(p45)[0] + 0.8, md.CalcInterpol(p45)[0], 9);
+            var planes = new System.Text.StringBuilder();
+            md.GetRGBPlanes(0, 0, 0, planes);
+            Assert.Equal(5, planes.ToString().Split('\n')[0].Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries).Length);
+
             var md4 = new MultiDim(4, 2);
             md4[1, 0, 1, 1] = HeMe.NewVect3(1, 2, 3);
             Assert.Same(md4[11], md4[new[] { 1, 0, 1, 1 }]);
@@ -87,11 +95,28 @@ namespace Colymp.Tests
         }
 
         [Fact]
-        public void StructWriterRefusesACountThatDiffersFromItsArray()
+        public void InverseSearchFindsDarkColours()
+        {
+            var sim = new SrgbSim();
+            Vector rgb = HeMe.NewVect3(0.02, 0.02, 0.03);
+            Assert.True(new InvertSim(sim).FindInverse(sim.SimulateLabAt(rgb), out Vector found) < 0.1);
+            Assert.True((found - rgb).Norm() < 0.01);
+        }
+
+        [Fact]
+        public void StructReaderAndWriterKeepTheIccRecordLayouts()
         {
             var text = new IccFormat.icTextDescription { count = 3, desc = new byte[] { 65, 0 } };
             object obj = text;
             Assert.Throws<VariablesDoNotMatch>(() => new StructWriter(new MemoryStream()).WriteObject(ref obj));
+
+            // A colour lookup table record: 16 grid point bytes, then the precision.
+            byte[] clut = new byte[20];
+            clut[0] = clut[1] = clut[2] = 17;
+            clut[16] = 2;
+            object record = new IccFormat.icCLutStruct();
+            new StructReader(new MemoryStream(clut)).ReadObject(ref record);
+            Assert.Equal(2, ((IccFormat.icCLutStruct)record).prec);
         }
     }
 }

@@ -54,6 +54,9 @@ namespace WelviMex.Basic
             #endregion
             string fileName = profile.GetDescription();
             fileName = fileName.Replace("_", "-");
+            // The name stays inside the cache folder.
+            foreach (char c in Path.GetInvalidFileNameChars())
+                fileName = fileName.Replace(c, '-');
             string postfix = HeMe.Left(fileName, 8);
             int i = 0;
             while (File.Exists(GetProfilePath(postfix)))

@@ -158,7 +158,7 @@ namespace WelviMex.Basic
 
         /// <summary>
         /// Returns null when the loaded object is not a PrintConfig; files saved by major version
-        /// below 2 show a note unless the version string is empty.
+        /// below 2 show a note unless the version string is empty or malformed.
         /// </summary>
         public static PrintConfig Load(string fileName)
         {
@@ -167,10 +167,8 @@ namespace WelviMex.Basic
 
             if (load_result != null)
             {
-                // new Version throws on an empty or malformed string, before the length check
-                // below is reached.
-                Version version1 = new Version(load_result.VersionOfAppSave);
-                if (version1.Major < 2)
+                // An empty or malformed version string gives no note.
+                if (Version.TryParse(load_result.VersionOfAppSave, out Version version1) && version1.Major < 2)
                 {
                     if (load_result.VersionOfAppSave.Length > 0)
                     {

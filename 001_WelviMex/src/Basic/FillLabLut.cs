@@ -151,7 +151,7 @@ namespace WelviMex.Basic
            
             // normalized  "delta Lab"
 
-            double diffCount = 256 / (this.mDimLabVal.CountPerDim - 1);
+            double diffCount = 256.0 / (this.mDimLabVal.CountPerDim - 1);
             labDif = labDif / diffCount;
 
             labDif[0] *= 0.5;

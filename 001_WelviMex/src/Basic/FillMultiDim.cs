@@ -50,8 +50,8 @@ namespace WelviMex.Basic
             // calculate localizations
             for (int i = 0; i < count; i++)
             {
-                // Every grid point gets a marker value: 0 means the point is valid, 1 means it is
-                // invalid.
+                // A known point (flag 0) becomes a seed with marker 1; a point to be filled keeps 0
+                // until the wavefront below reaches it.
                 mDimInf[i] = new Vector(1);
                 if (mDimLutDataValid![i][0] == 0.0)
                 {
@@ -175,8 +175,8 @@ namespace WelviMex.Basic
             // operate filling from the outside to the inside of the cube
             for (int sortInd = 0; sortInd < count; sortInd++)
             {
-                // Invalid points that were reached carry values of at least 2. Both the valid
-                // points (0) and the seeds (1) are kept.
+                // Points to be filled that were reached carry values of at least 2. The seeds (1),
+                // which are the known points, are kept.
                 if (indSort[sortInd].dist >= 2) // not yet filled
                 {
                     int linIndSave = indSort[sortInd].lutInd;

@@ -345,9 +345,12 @@ namespace WelviMex.Basic
         public static bool ValueEqual(this object one, object other)
         {
             bool result = true;
-            // When both are null this branch is not taken, and the else branch goes on to
-            // serialize them.
-            if (one == null && other != null)
+            // Two nulls are equal and are not serialized.
+            if (one == null && other == null)
+            {
+                result = true;
+            }
+            else if (one == null && other != null)
             {
                 result = false;
             }

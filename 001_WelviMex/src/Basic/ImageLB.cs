@@ -81,12 +81,13 @@ namespace WelviMex.Basic
 				// where stride equals width times four.
 				NativeMethods.cmsDoTransform(cmsHTRANSFORM, array, array2, (uint)(bitmap.Width * bitmap.Height));
 				Marshal.Copy(array2, 0, scan, num);
-				// Unlock only on success; on failure the locked clone is abandoned and the
-				// original bitmap is returned.
 				bitmap.UnlockBits(bitmapData);
 			}
 			catch (Exception ex)
 			{
+				// The locked clone is released and the original bitmap is returned.
+				bitmap.UnlockBits(bitmapData);
+				bitmap.Dispose();
 				HeMe.ExceptionMessageBox(ex, Properties.Resources.Error_Unable_to_convert_image_to_col, Properties.Resources.Error_colymp_Error);
 				// On any error the caller gets the unconverted original, after the user has been
 				// shown the message.

@@ -49,7 +49,8 @@ namespace WelviMex.Basic
 			// setup cost.
 			using (Graphics drwGr = Graphics.FromImage(innerBitmap))
 			{
-				drwGr.FillRectangle(new SolidBrush(CreateColorFrom01(color)), x, y, width, height);
+				using (SolidBrush brush = new SolidBrush(CreateColorFrom01(color)))
+					drwGr.FillRectangle(brush, x, y, width, height);
 			}
 		}
 		public void DrawString(string sText, int x, int y, int fontSizePixel)
@@ -57,7 +58,7 @@ namespace WelviMex.Basic
 			using (Graphics drwGr = Graphics.FromImage(innerBitmap))
 			{
 				// Size is in pixels, not points, so the text height does not depend on screen DPI.
-				Font font = new Font(FontFamily.GenericSansSerif, fontSizePixel, GraphicsUnit.Pixel);
+				using Font font = new Font(FontFamily.GenericSansSerif, fontSizePixel, GraphicsUnit.Pixel);
 				drwGr.DrawString(sText, font, Brushes.Black, x, y);
 			}
 		}

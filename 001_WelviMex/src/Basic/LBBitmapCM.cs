@@ -97,9 +97,11 @@ namespace WelviMex.Basic
 			}
 			catch (Exception ex)
 			{
+				bmp.UnlockBits(bmpData);
+				bmp.Dispose();
 				ex.ExceptionMessageBox(Resources.Error_Unable_to_convert_image_to_col,Resources.Error_colymp_Error);
-				// On failure the original native bitmap is returned, not a copy, so callers may
-				// get a shared instance.
+				// On failure the copy is released and the original native bitmap is returned, so
+				// callers may get a shared instance.
 				bmp = bitmap.NativeBitmap;
 			}
 			finally

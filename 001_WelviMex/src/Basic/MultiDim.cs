@@ -414,7 +414,7 @@ namespace WelviMex.Basic
                             // c picks which axis is held fixed at the value in ch; j and k run
                             // over the other two axes.
                             int ind = idxs[c, 0] * ch[c] + idxs[c, 1] * j + idxs[c, 2] * k;
-                            res.AppendFormat("{0:F5}", Lut[ind][i]);
+                            res.AppendFormat("{0:F5} ", Lut[ind][i]);
                         }
                         res.AppendLine();
                     }
@@ -510,10 +510,10 @@ namespace WelviMex.Basic
         public bool CopyLutFromUShortArray(ushort[] input, int nOutputChannels)
         {
             bool res = false;
-            // Wrong sizes are ignored and the table is left unchanged. The return value is false
-            // in every case.
+            // Wrong sizes are ignored, the table is left unchanged and false is returned.
             if (input.Count() == lut.Length * nOutputChannels)
             {
+                res = true;
                 lutDxxxValid = false;
                 for (int i = 0; i < lut.Length; i++)
                 {
@@ -552,6 +552,7 @@ namespace WelviMex.Basic
             set
             {
                 lut[linIndex] = value;
+                lutDxxxValid = false;
             }
         }
 
@@ -567,6 +568,7 @@ namespace WelviMex.Basic
             set
             {
                 lut[CalcLinIndex(multiDimIndex)] = value;
+                lutDxxxValid = false;
             }
         }
 

@@ -43,7 +43,7 @@ namespace WelviMex.Basic
                 this.value = value;
                 // Maps child progress onto the parent scale with truncation. Parent 100, Maximum
                 // 400 and value 200 give 50. Maximum must be nonzero before Value is set.
-                int newParentValue = this.ParentMaximum * value / Maximum;
+                int newParentValue = (int)((long)this.ParentMaximum * value / Maximum);
                 
                 if ( newParentValue != lastParentValue )
                 {

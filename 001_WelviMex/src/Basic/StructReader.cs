@@ -42,6 +42,8 @@ namespace WelviMex.Basic
             {
                 int size = Marshal.SizeOf(type);
                 byte[] bBytes = ReadBytes(size);
+                if (bBytes.Length < size)
+                    throw new EndOfStreamException();
 
                 // Multi-byte primitives are stored big-endian, so the bytes are reversed before
                 // being laid into memory; single bytes need no swap.

@@ -6,8 +6,8 @@ namespace WelviMex.Common
     public class CommonMethods
     {
         /// <summary>
-        /// ImageNoRaw matches the open filter, ImageInclRaw the wider filter with raw formats, and
-        /// ImageRaw only what lies in the wider filter alone.
+        /// ImageInclRaw matches the wider filter with raw formats, ImageRaw its raw formats and
+        /// ImageNoRaw the rest of it.
         /// </summary>
         public enum ImageFileType
         {
@@ -54,8 +54,10 @@ namespace WelviMex.Common
             // Contains here is whatever the filter type offers; on a single filter string it is a
             // substring match, so a short extension that appears inside another pattern also
             // matches.
-            bool num = GlobalCnsts.ImageFilterOpen.Contains(text);
             bool flag = GlobalCnsts.ImageFilterInclRaw.Contains(text);
+            // Regular images are those of the wider filter that are no raw format, .jpeg and .tiff
+            // too.
+            bool num = flag && !GlobalCnsts.FilterAllRaw.Contains(text);
             switch (imgFileType)
             {
                 case ImageFileType.ImageNoRaw:

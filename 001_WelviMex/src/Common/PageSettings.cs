@@ -114,7 +114,7 @@ namespace WelviMex.Common
 			{
 				// Creating measurement graphics can throw if the printer is missing or
 				// unavailable; the error is shown and the default value is kept.
-				Graphics hDC = pst.CreateMeasurementGraphics();
+				using Graphics hDC = pst.CreateMeasurementGraphics();
 				// DpiX and DpiY are floats; adding .5 before truncation rounds to the nearest
 				// whole dot.
 				dpi.width = (int)(hDC.DpiX + .5);

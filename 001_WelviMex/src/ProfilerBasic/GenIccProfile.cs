@@ -125,7 +125,7 @@ namespace WelviMex.ProfilerBasic
             IccTagLut16 iccTagLut = new IccTagLut16(IccFormat.icTagSignature.icSigBToA0Tag);
             IccTagLut8 iccTagLut2 = new IccTagLut8(IccFormat.icTagSignature.icSigGamutTag);
             IColorSim linearXYZSim = default(IColorSim);
-            switch (MySettings.PerceptScaling.LinearYScaling)
+            switch (MySettings.perceptScaling)
             {
             default:
                 linearXYZSim = simObject;

@@ -55,7 +55,7 @@ namespace WelviMex.ProfilerBasic
             Vector vector4 = new Vector(3, 0.0);
             int num = 0;
             double num2 = 0.01;
-            double num3 = (_midVect - lab).Norm();
+            double num3 = (_midVectNative - lab).Norm();
             double num4 = num3;
             for (int i = 0; i < 200; i++)
             {

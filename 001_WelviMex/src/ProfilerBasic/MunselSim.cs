@@ -110,11 +110,10 @@ namespace WelviMex.ProfilerBasic
                     ret.CopyLutFromUShortArray(lut16.Clut, 3);
                     foreach (Vector vect in ret.Lut)
                     {
-                        // L from the 16-bit range to 0..100. a and b are undone with the inverse
-                        // of the input scaling in LabToMunsell.
-                        vect[0] *= 100.0 / 65535.0;
-                        vect[1] = vect[1] / 255.0 - 128.0;
-                        vect[2] = vect[2] / 255.0 - 128.0; 
+                        // The lut16 output is 16-bit Lab: L 100 at 0xFF00, a and b 0 at 0x8000.
+                        vect[0] *= 100.0 / 65280.0;
+                        vect[1] = vect[1] / 256.0 - 128.0;
+                        vect[2] = vect[2] / 256.0 - 128.0; 
                     }
                 }
                     

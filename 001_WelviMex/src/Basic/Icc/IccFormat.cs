@@ -183,11 +183,7 @@ namespace WelviMex.Basic.Icc
 			[Serializable]
 			public class icInt32Array
 			{
-				/// <summary>
-				/// The element type is Int16, not Int32, so reading or writing through this class
-				/// moves 2 bytes per element.
-				/// </summary>
-				public Int16[] data;
+				public Int32[] data;
 			}
 			[Serializable]
 			public class icUInt64Array
@@ -329,7 +325,8 @@ namespace WelviMex.Basic.Icc
 			[Serializable]
 			public class icCLutStruct
 			{
-				public byte gridPoints;
+				[ArraySize(16)]
+				public byte[] gridPoints;
 				/// <summary>
 				/// The precision is in bytes, so the size of the grid data depends on it.
 				/// </summary>

@@ -169,6 +169,7 @@ namespace WelviMex.Basic.Icc
 								if (useGamut)
 								{
 									data[index + 3] = (byte)(gamut.Clut[iRaw] / 256);
+									gamutSigma[indexGamut] = data[index + 3];
 								}
 								else
 								{

@@ -46,7 +46,7 @@ namespace WelviMex.ZenmeLia.Codebook.Application
 		/// </summary>
 		public static object ReadValue(RegistryRootKeys rootKey, string keyPath, string valueName, object defaultValue)
 		{
-			RegistryKey registryKey = GetBaseKey(rootKey).OpenSubKey(keyPath);
+			using RegistryKey registryKey = GetBaseKey(rootKey).OpenSubKey(keyPath);
 			object obj = defaultValue;
 			if (registryKey != null)
 			{
@@ -64,8 +64,7 @@ namespace WelviMex.ZenmeLia.Codebook.Application
 			RegistryKey registryKey = GetBaseKey(rootKey);
 			string[] array = keyPath.Split('\\');
 			RegistryKey registryKey2 = null;
-			// Every segment except the last is opened writable and never disposed, so those
-			// handles stay open.
+			// Every segment is opened writable; each one is closed once the next is open.
 			for (int i = 0; i < array.Length; i++)
 			{
 				if (registryKey != null)
@@ -75,12 +74,15 @@ namespace WelviMex.ZenmeLia.Codebook.Application
 					{
 						registryKey2 = registryKey.CreateSubKey(array[i]);
 					}
+					if (i > 0)
+						registryKey.Dispose();
 					registryKey = registryKey2;
 				}
 			}
 			if (registryKey != null)
 			{
-				registryKey.SetValue(valueName, value);
+				using (registryKey)
+					registryKey.SetValue(valueName, value);
 				return;
 			}
 			ThrowKeyNotFound(rootKey, keyPath);
@@ -96,7 +98,7 @@ namespace WelviMex.ZenmeLia.Codebook.Application
 		/// </summary>
 		public static void DeleteValue(RegistryRootKeys rootKey, string keyPath, string valueName)
 		{
-			RegistryKey registryKey = GetBaseKey(rootKey).OpenSubKey(keyPath, writable: true);
+			using RegistryKey registryKey = GetBaseKey(rootKey).OpenSubKey(keyPath, writable: true);
 			if (registryKey != null)
 			{
 				registryKey.DeleteValue(valueName, throwOnMissingValue: false);
@@ -109,14 +111,14 @@ namespace WelviMex.ZenmeLia.Codebook.Application
 
 		/// <summary>
 		/// Splits at the last backslash, so "A\B\C" deletes subkey "C" under "A\B"; a path without
-		/// a backslash gives -1 and Substring throws.
+		/// a backslash deletes that subkey of the root.
 		/// </summary>
 		public static void DeleteKey(RegistryRootKeys rootKey, string keyPath)
 		{
 			int num = keyPath.LastIndexOf("\\");
-			string name = keyPath.Substring(0, num);
+			string name = keyPath.Substring(0, Math.Max(num, 0));
 			string subkey = keyPath.Substring(num + 1, keyPath.Length - num - 1);
-			RegistryKey registryKey = GetBaseKey(rootKey).OpenSubKey(name, writable: true);
+			using RegistryKey registryKey = GetBaseKey(rootKey).OpenSubKey(name, writable: true);
 			if (registryKey != null)
 			{
 				// DeleteSubKey fails when the subkey still has children.
