@@ -38,49 +38,48 @@ namespace WelviMex.Basic
 			Bitmap bitmap = this.bitmap.Clone(new Rectangle(0, 0, this.bitmap.Width, this.bitmap.Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			Rectangle rect = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
 			System.Drawing.Imaging.BitmapData bitmapData = bitmap.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadWrite, bitmap.PixelFormat);
-			IntPtr hProfile = IntPtr.Zero;
-			IntPtr hProfile2 = IntPtr.Zero;
-			IntPtr cmsHTRANSFORM = IntPtr.Zero;
+			IntPtr hInputProfile = IntPtr.Zero;
+			IntPtr hTargetProfile = IntPtr.Zero;
+			IntPtr hTransform = IntPtr.Zero;
 			try
 			{
 				IntPtr scan = bitmapData.Scan0;
 				// Stride may be negative for bottom-up bitmaps, so its absolute value is used;
 				// e.g. stride 400 by 300 rows gives 120000 bytes.
-				int num = Math.Abs(bitmapData.Stride) * bitmap.Height;
-				byte[] array = new byte[num];
-				Marshal.Copy(scan, array, 0, num);
+				int byteCount = Math.Abs(bitmapData.Stride) * bitmap.Height;
+				byte[] pixels = new byte[byteCount];
+				Marshal.Copy(scan, pixels, 0, byteCount);
 				// The transform writes into a separate output buffer of the same size; the input
 				// copy stays untouched.
-				byte[] array2 = array.Clone() as byte[];
+				byte[] pixelsConverted = pixels.Clone() as byte[];
 				byte[] byteArray = this.ColorProfile.GetByteArray();
-				hProfile = NativeMethods.cmsOpenProfileFromMem(byteArray, (uint)byteArray.Length);
-				if (hProfile == IntPtr.Zero)
+				hInputProfile = NativeMethods.cmsOpenProfileFromMem(byteArray, (uint)byteArray.Length);
+				if (hInputProfile == IntPtr.Zero)
 				{
 					throw new Exception(Properties.Resources.Error_Unable_to_create_InputICCProfi);
 				}
 				try
 				{
-					hProfile2 = NativeMethods.cmsOpenProfileFromMem(targetProfile, (uint)targetProfile.Length);
-					if (hProfile2 == IntPtr.Zero)
+					hTargetProfile = NativeMethods.cmsOpenProfileFromMem(targetProfile, (uint)targetProfile.Length);
+					if (hTargetProfile == IntPtr.Zero)
 					{
 						throw new Exception(Properties.Resources.Error_monitor_profile);
 					}
 				}
 				catch (Exception exception)
 				{
-					hProfile2 = NativeMethods.cmsCreate_sRGBProfile();
+					hTargetProfile = NativeMethods.cmsCreate_sRGBProfile();
 				}
 				uint inputFormat = WelviMex.Basic.Lcms.Format.TYPE_BGRA_8;
-				Intent relativeColorimetric = Intent.INTENT_RELATIVE_COLORIMETRIC;
-				cmsHTRANSFORM = NativeMethods.cmsCreateTransform(hProfile, inputFormat, hProfile2, inputFormat, relativeColorimetric, 0U);
-				if (cmsHTRANSFORM == IntPtr.Zero)
+				hTransform = NativeMethods.cmsCreateTransform(hInputProfile, inputFormat, hTargetProfile, inputFormat, Intent.INTENT_RELATIVE_COLORIMETRIC, 0U);
+				if (hTransform == IntPtr.Zero)
 				{
 					throw new Exception(Properties.Resources.Error_Unable_to_create_ICC_ColorTran);
 				}
 				// The pixel count assumes rows have no padding, which holds for four-byte pixels
 				// where stride equals width times four.
-				NativeMethods.cmsDoTransform(cmsHTRANSFORM, array, array2, (uint)(bitmap.Width * bitmap.Height));
-				Marshal.Copy(array2, 0, scan, num);
+				NativeMethods.cmsDoTransform(hTransform, pixels, pixelsConverted, (uint)(bitmap.Width * bitmap.Height));
+				Marshal.Copy(pixelsConverted, 0, scan, byteCount);
 				bitmap.UnlockBits(bitmapData);
 			}
 			catch (Exception ex)
@@ -97,17 +96,17 @@ namespace WelviMex.Basic
 			{
 				// Native handles are released here whether or not conversion succeeded; zero means
 				// never opened.
-				if (hProfile != IntPtr.Zero)
+				if (hInputProfile != IntPtr.Zero)
 				{
-					NativeMethods.cmsCloseProfile(hProfile);
+					NativeMethods.cmsCloseProfile(hInputProfile);
 				}
-				if (hProfile2 != IntPtr.Zero)
+				if (hTargetProfile != IntPtr.Zero)
 				{
-					NativeMethods.cmsCloseProfile(hProfile2);
+					NativeMethods.cmsCloseProfile(hTargetProfile);
 				}
-				if (cmsHTRANSFORM != IntPtr.Zero)
+				if (hTransform != IntPtr.Zero)
 				{
-					NativeMethods.cmsDeleteTransform(cmsHTRANSFORM);
+					NativeMethods.cmsDeleteTransform(hTransform);
 				}
 			}
 			return bitmap;

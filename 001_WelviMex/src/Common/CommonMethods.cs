@@ -44,28 +44,28 @@ namespace WelviMex.Common
 
         public static bool IsImageFile(string fileName, ImageFileType imgFileType)
         {
-            string text = System.IO.Path.GetExtension(fileName).ToLower();
+            string extension = System.IO.Path.GetExtension(fileName).ToLower();
             // Extensions shorter than three characters including the dot, such as ".a" or an empty
             // one, never count as images.
-            if (text.Length < 3)
+            if (extension.Length < 3)
             {
                 return false;
             }
             // Contains here is whatever the filter type offers; on a single filter string it is a
             // substring match, so a short extension that appears inside another pattern also
             // matches.
-            bool flag = GlobalCnsts.ImageFilterInclRaw.Contains(text);
+            bool isImage = GlobalCnsts.ImageFilterInclRaw.Contains(extension);
             // Regular images are those of the wider filter that are no raw format, .jpeg and .tiff
             // too.
-            bool num = flag && !GlobalCnsts.FilterAllRaw.Contains(text);
+            bool isRegularImage = isImage && !GlobalCnsts.FilterAllRaw.Contains(extension);
             switch (imgFileType)
             {
                 case ImageFileType.ImageNoRaw:
-                    return num;
+                    return isRegularImage;
                 case ImageFileType.ImageInclRaw:
-                    return flag;
+                    return isImage;
                 case ImageFileType.ImageRaw:
-                    return flag && !num;
+                    return isImage && !isRegularImage;
                 default:
                     return false;
             }

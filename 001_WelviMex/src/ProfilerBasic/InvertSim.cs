@@ -23,96 +23,96 @@ namespace WelviMex.ProfilerBasic
 
         private Matrix NumGradJacobian(Vector result, Vector h)
         {
-            Matrix matrix = new Matrix(3, result.Length);
-            Vector vector = _simObject.SimulateNativeAt(result);
-            Vector vector2 = result.Clone();
+            Matrix jacobian = new Matrix(3, result.Length);
+            Vector nativeAtResult = _simObject.SimulateNativeAt(result);
+            Vector probe = result.Clone();
             for (int i = 0; i < result.Length; i++)
             {
-                double num = h[i];
-                if (num == 0.0)
+                double step = h[i];
+                if (step == 0.0)
                 {
-                    num = 0.001;
+                    step = 0.001;
                 }
-                if (result[i] + num > 1.0 || result[i] + num < 0.0)
+                if (result[i] + step > 1.0 || result[i] + step < 0.0)
                 {
-                    num = 0.0 - num;
+                    step = -step;
                 }
-                vector2[i] += num;
-                matrix.SetColumnVector((_simObject.SimulateNativeAt(vector2) - vector) / num, i);
-                vector2[i] -= num;
+                probe[i] += step;
+                jacobian.SetColumnVector((_simObject.SimulateNativeAt(probe) - nativeAtResult) / step, i);
+                probe[i] -= step;
             }
-            return matrix;
+            return jacobian;
         }
 
         public override double FindInverse(Vector lab, out Vector result)
         {
-            Vector vector = _simObject.LabToNative(lab);
+            Vector targetNative = _simObject.LabToNative(lab);
             result = _midVect;
-            Matrix matrix = new Matrix(3, 1);
-            Vector vector2 = new Vector(3, 0.1);
-            Vector vector3 = new Vector(3, 0.0);
-            Matrix matrix2 = default(Matrix);
-            Vector vector4 = new Vector(3, 0.0);
-            int num = 0;
-            double num2 = 0.01;
-            double num3 = (_midVectNative - lab).Norm();
-            double num4 = num3;
+            Matrix rhs = new Matrix(3, 1);
+            Vector steps = new Vector(3, 0.1);
+            Vector candidate = new Vector(3, 0.0);
+            Matrix jacobian = default(Matrix);
+            Vector delta = new Vector(3, 0.0);
+            int singularCount = 0;
+            double errorRatio = 0.01;
+            double lastError = (_midVectNative - lab).Norm();
+            double error = lastError;
             for (int i = 0; i < 200; i++)
             {
-                matrix2 = NumGradJacobian(result, vector2);
-                Vector vector5 = vector - _simObject.SimulateNativeAt(result);
-                if (matrix2.LUDecomposition.IsNonSingular)
+                jacobian = NumGradJacobian(result, steps);
+                Vector residual = targetNative - _simObject.SimulateNativeAt(result);
+                if (jacobian.LUDecomposition.IsNonSingular)
                 {
-                    matrix.SetColumnVector(vector5, 0);
-                    vector4 = matrix2.Solve(matrix).GetColumnVector(0);
-                    vector3 = result + 0.6 * vector4;
+                    rhs.SetColumnVector(residual, 0);
+                    delta = jacobian.Solve(rhs).GetColumnVector(0);
+                    candidate = result + 0.6 * delta;
                 }
                 else
                 {
-                    num++;
+                    singularCount++;
                 }
-                HeMe.Bound(vector3, 0.0, 1.0);
-                double num5 = (vector - _simObject.SimulateNativeAt(vector3)).Norm();
+                HeMe.Bound(candidate, 0.0, 1.0);
+                double candidateError = (targetNative - _simObject.SimulateNativeAt(candidate)).Norm();
                 for (int j = 0; j < 5; j++)
                 {
-                    Vector result2 = (result + vector3) * 0.5;
-                    Vector vector6 = vector - _simObject.SimulateNativeAt(result2);
-                    double num6 = vector6.Norm();
-                    if (num6 < num5)
+                    Vector halfway = (result + candidate) * 0.5;
+                    Vector halfwayResidual = targetNative - _simObject.SimulateNativeAt(halfway);
+                    double halfwayError = halfwayResidual.Norm();
+                    if (halfwayError < candidateError)
                     {
-                        vector3 = result2;
-                        num5 = num6;
+                        candidate = halfway;
+                        candidateError = halfwayError;
                     }
                     else
                     {
                         break;
                     }
                 }
-                if (num5 < vector5.Norm() - 1E-05)
+                if (candidateError < residual.Norm() - 1E-05)
                 {
-                    vector2 = (vector3 - result) * 0.2;
-                    HeMe.Bound(vector2, -0.5, 0.5);
-                    result = vector3;
-                    Vector vector7 = _simObject.SimulateLabAt(result);
-                    num4 = (lab - vector7).Norm();
-                    if (num4 < 0.1)
+                    steps = (candidate - result) * 0.2;
+                    HeMe.Bound(steps, -0.5, 0.5);
+                    result = candidate;
+                    Vector labAtResult = _simObject.SimulateLabAt(result);
+                    error = (lab - labAtResult).Norm();
+                    if (error < 0.1)
                     {
-                        return num4;
+                        return error;
                     }
                 }
                 else
                 {
-                    for (int k = 0; k < vector2.Length; k++)
+                    for (int k = 0; k < steps.Length; k++)
                     {
-                        vector2[k] = rand.NextDouble() * 0.5;
+                        steps[k] = rand.NextDouble() * 0.5;
                     }
                 }
-                num2 = (num2 + num4 / num3) / 2.0;
-                if (num2 > 10.0)
+                errorRatio = (errorRatio + error / lastError) / 2.0;
+                if (errorRatio > 10.0)
                 {
                     return double.MaxValue;
                 }
-                num3 = num4;
+                lastError = error;
             }
             return double.MaxValue;
         }

@@ -478,24 +478,24 @@ namespace WelviMex.Basic.Icc
 		public override void ParseBinData()
 		{
 			StructReader stream = base.ParseTagBase();
-			IccFormat.icXYZNumber num = new IccFormat.icXYZNumber();
-			object obj = num;
+			IccFormat.icXYZNumber xyzNumber = new IccFormat.icXYZNumber();
+			object obj = xyzNumber;
 			stream.ReadObject(ref obj);
 			// Values are stored as signed 15.16 fixed point.
-			this.xyz[0] = IccProfile.S15f16toD(num.X);
-			this.xyz[1] = IccProfile.S15f16toD(num.Y);
-			this.xyz[2] = IccProfile.S15f16toD(num.Z);
+			this.xyz[0] = IccProfile.S15f16toD(xyzNumber.X);
+			this.xyz[1] = IccProfile.S15f16toD(xyzNumber.Y);
+			this.xyz[2] = IccProfile.S15f16toD(xyzNumber.Z);
 		}
 
 		public override void CreateBinData()
 		{
 			StructWriter stream = base.GenerateTagBase(IccFormat.icTagTypeSignature.icSigXYZType);
 
-			IccFormat.icXYZNumber num = new IccFormat.icXYZNumber();
-			object obj = num;
-			num.X = IccProfile.DtoS15f16(xyz[0]);
-			num.Y = IccProfile.DtoS15f16(xyz[1]);
-			num.Z = IccProfile.DtoS15f16(xyz[2]);
+			IccFormat.icXYZNumber xyzNumber = new IccFormat.icXYZNumber();
+			object obj = xyzNumber;
+			xyzNumber.X = IccProfile.DtoS15f16(xyz[0]);
+			xyzNumber.Y = IccProfile.DtoS15f16(xyz[1]);
+			xyzNumber.Z = IccProfile.DtoS15f16(xyz[2]);
 
 			stream.WriteObject(ref obj);
 

@@ -47,12 +47,12 @@ namespace WelviMex.ZenmeLia.Codebook.Application
 		public static object ReadValue(RegistryRootKeys rootKey, string keyPath, string valueName, object defaultValue)
 		{
 			using RegistryKey registryKey = GetBaseKey(rootKey).OpenSubKey(keyPath);
-			object obj = defaultValue;
+			object value = defaultValue;
 			if (registryKey != null)
 			{
-				obj = registryKey.GetValue(valueName, defaultValue);
+				value = registryKey.GetValue(valueName, defaultValue);
 			}
-			return obj;
+			return value;
 		}
 
 		/// <summary>
@@ -62,21 +62,21 @@ namespace WelviMex.ZenmeLia.Codebook.Application
 		public static void WriteValue(RegistryRootKeys rootKey, string keyPath, string valueName, object value, bool createIfNotExist)
 		{	
 			RegistryKey registryKey = GetBaseKey(rootKey);
-			string[] array = keyPath.Split('\\');
-			RegistryKey registryKey2 = null;
+			string[] segments = keyPath.Split('\\');
+			RegistryKey subKey = null;
 			// Every segment is opened writable; each one is closed once the next is open.
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < segments.Length; i++)
 			{
 				if (registryKey != null)
 				{
-					registryKey2 = registryKey.OpenSubKey(array[i], writable: true);
-					if (registryKey2 == null && createIfNotExist)
+					subKey = registryKey.OpenSubKey(segments[i], writable: true);
+					if (subKey == null && createIfNotExist)
 					{
-						registryKey2 = registryKey.CreateSubKey(array[i]);
+						subKey = registryKey.CreateSubKey(segments[i]);
 					}
 					if (i > 0)
 						registryKey.Dispose();
-					registryKey = registryKey2;
+					registryKey = subKey;
 				}
 			}
 			if (registryKey != null)
@@ -115,9 +115,9 @@ namespace WelviMex.ZenmeLia.Codebook.Application
 		/// </summary>
 		public static void DeleteKey(RegistryRootKeys rootKey, string keyPath)
 		{
-			int num = keyPath.LastIndexOf("\\");
-			string name = keyPath.Substring(0, Math.Max(num, 0));
-			string subkey = keyPath.Substring(num + 1, keyPath.Length - num - 1);
+			int lastSeparator = keyPath.LastIndexOf("\\");
+			string name = keyPath.Substring(0, Math.Max(lastSeparator, 0));
+			string subkey = keyPath.Substring(lastSeparator + 1, keyPath.Length - lastSeparator - 1);
 			using RegistryKey registryKey = GetBaseKey(rootKey).OpenSubKey(name, writable: true);
 			if (registryKey != null)
 			{
