@@ -113,9 +113,9 @@ namespace WelviMex.ColymPrinterApp
 
                     // Both environment variables point at the folder of the input job, so later
                     // path lookups resolve next to that file.
-                    string firstname = System.IO.Path.GetDirectoryName(fnInput);
-                    System.Environment.SetEnvironmentVariable("LBMyDocuments", firstname);
-                    System.Environment.SetEnvironmentVariable("LBAppData", firstname);
+                    string jobFolder = System.IO.Path.GetDirectoryName(fnInput);
+                    System.Environment.SetEnvironmentVariable("LBMyDocuments", jobFolder);
+                    System.Environment.SetEnvironmentVariable("LBAppData", jobFolder);
 
                     showPreviewFromUserconfig = WelviMex.Common.CommonMethods.UserSettingsGetShowPrintPreview();
 
@@ -352,7 +352,7 @@ namespace WelviMex.ColymPrinterApp
             try
             {
                 File.Copy(fnInput, fnToAnalyze, true);
-                string colorSpaceMyGmesh = csOut.GetDescription();
+                string colorSpaceOut = csOut.GetDescription();
 
                 var list = new List<XpsFileTools.ImageDetailsItem>();
                 XpsFileTools.ColorManageImages(fnToAnalyze, csOut.GetByteArray(), profile, rendInt, PrintAppSettings.PartOfTrafo, getProofProfile(), list);
@@ -372,7 +372,7 @@ namespace WelviMex.ColymPrinterApp
                     if (string.IsNullOrWhiteSpace(ite.sColorSpace))
                     {
                         warnMissingInt = true;
-                        dI.ColorSpace = string.Format(WelviMex.ColymPrinterApp.Properties.Resources.NoImageColorSpace, colorSpaceMyGmesh);
+                        dI.ColorSpace = string.Format(WelviMex.ColymPrinterApp.Properties.Resources.NoImageColorSpace, colorSpaceOut);
 
                     }
                     else
@@ -385,7 +385,7 @@ namespace WelviMex.ColymPrinterApp
 
                     li.Add(dI);
                 }
-                var win = new WindDetails(li, colorSpaceMyGmesh, warnMissingInt);
+                var win = new WindDetails(li, colorSpaceOut, warnMissingInt);
 
                 addMessage(WelviMex.ColymPrinterApp.Properties.Resources.Progress_AnalyzeDone);
 

@@ -202,18 +202,18 @@ namespace WelviMex.ColymPrinterApp
                 // puts it at offset 552.
                 int offsetExtra = devmode.Length - OFFSETTODEVMODE;
                 int lenSignature = Marshal.SizeOf(typeof(OEM_DMEXTRAHEADER));
-                byte[] dummy2 = new byte[lenSignature];
-                Array.Copy(devmode, offsetExtra, dummy2, 0, lenSignature);
-                OEM_DMEXTRAHEADER signature = BinaryTools.ByteToStruct<OEM_DMEXTRAHEADER>(dummy2);
+                byte[] extraHeader = new byte[lenSignature];
+                Array.Copy(devmode, offsetExtra, extraHeader, 0, lenSignature);
+                OEM_DMEXTRAHEADER signature = BinaryTools.ByteToStruct<OEM_DMEXTRAHEADER>(extraHeader);
                 // Both the size and the signature must match, or the devmode is rejected with an
                 // exception.
-                if (signature.dwSize != 648 || signature.dwSignature != XMLGUID)
+                if (signature.dwSize != OFFSETTODEVMODE || signature.dwSignature != XMLGUID)
                 {
                     throw new Exception(Properties.Resources.Error_Devmode_in_xps_file_does_not_f);
                 }
 
                 // profile path follows the 12 byte extra header, as unicode.
-                configPathname = Encoding.Unicode.GetString(devmode, offsetExtra + 12, 260);
+                configPathname = Encoding.Unicode.GetString(devmode, offsetExtra + lenSignature, 260);
                 // 260 bytes are 130 UTF-16 characters. The zero padding after the path is
                 // stripped.
                 configPathname = HeMe.StripZeroTrailing(configPathname);
@@ -253,10 +253,10 @@ namespace WelviMex.ColymPrinterApp
             for (int i = 0; i < cPixels; i++)
             {
                 // Bytes run in B, G, R order. The fourth byte of Bgra32 (alpha) is skipped.
-                int iSrcAlpha = i * bytesPerPixel;
-                sumBlue += DataSource[iSrcAlpha];
-                sumGreen += DataSource[iSrcAlpha + 1];
-                sumRed += DataSource[iSrcAlpha + 2];
+                int iSrc = i * bytesPerPixel;
+                sumBlue += DataSource[iSrc];
+                sumGreen += DataSource[iSrc + 1];
+                sumRed += DataSource[iSrc + 2];
             }
             // The result is in 0..255 per channel, in R, G, B order.
             rgb = HeMe.NewVect3(sumRed / cPixels, sumGreen / cPixels, sumBlue / cPixels);
@@ -363,10 +363,10 @@ namespace WelviMex.ColymPrinterApp
                             // reading the description moved it.
                             if (bitmapFrame.ColorContexts != null)
                             {
-                                using Stream dummy = bitmapFrame.ColorContexts[0].OpenProfileStream();
-                                imgDetail.sColorSpace = IccHelper.GetICCDesc(dummy);
-                                dummy.Seek(0, SeekOrigin.Begin);
-                                tag = new ColorTransKey(HeMe.StreamToArray(dummy),  pxFormat);
+                                using Stream profileStream = bitmapFrame.ColorContexts[0].OpenProfileStream();
+                                imgDetail.sColorSpace = IccHelper.GetICCDesc(profileStream);
+                                profileStream.Seek(0, SeekOrigin.Begin);
+                                tag = new ColorTransKey(HeMe.StreamToArray(profileStream),  pxFormat);
                             }
                             else
                             {
@@ -443,15 +443,15 @@ namespace WelviMex.ColymPrinterApp
                             // Copy image data to source and destination buffers
                             bs.CopyPixels(bits, stride, 0);
                             // Do Transfomrm.
-                            byte[] dummy2 = bits.Clone() as byte[];
+                            byte[] transformed = bits.Clone() as byte[];
                             // The count is in pixels, not bytes.
-                            NativeMethods.cmsDoTransform(colorTransValue.colorTransOutput, bits, dummy2, (uint)(bitmapFrame.PixelWidth * bitmapFrame.PixelHeight));
+                            NativeMethods.cmsDoTransform(colorTransValue.colorTransOutput, bits, transformed, (uint)(bitmapFrame.PixelWidth * bitmapFrame.PixelHeight));
                             // Every byte from the rounded position dWFactor*length to the end is
                             // set to 255. For example, dWFactor 0.75 over 4000 bytes sets bytes
                             // 3000..3999. A dWFactor of 1 or more sets none.
-                            for (int i = (int)(dWFactor * dummy2.Length + 0.5); i < dummy2.Length; i++)
+                            for (int i = (int)(dWFactor * transformed.Length + 0.5); i < transformed.Length; i++)
                             {
-                                dummy2[i] = 255;
+                                transformed[i] = 255;
                             }
                             BitmapSource image;
                             image = BitmapSource.Create(
@@ -461,19 +461,19 @@ namespace WelviMex.ColymPrinterApp
                          bitmapFrame.DpiY,
                          pxFormat,
                          null,
-                         dummy2,
+                         transformed,
                          stride);
 
                             if (feedback != null)
                             {
                                 // This bitmap is used for preview.
-                                byte[] dummy1 = bits.Clone() as byte[];
-                                NativeMethods.cmsDoTransform(colorTransValue.colorTransMonitor, bits, dummy1, (uint)(bitmapFrame.PixelWidth * bitmapFrame.PixelHeight));
+                                byte[] previewPixels = bits.Clone() as byte[];
+                                NativeMethods.cmsDoTransform(colorTransValue.colorTransMonitor, bits, previewPixels, (uint)(bitmapFrame.PixelWidth * bitmapFrame.PixelHeight));
                                 // The preview copy gets the same fill, so the thumbnail matches
                                 // the printed image.
-                                for (int i = (int)(dWFactor * dummy1.Length + 0.5); i < dummy1.Length; i++)
+                                for (int i = (int)(dWFactor * previewPixels.Length + 0.5); i < previewPixels.Length; i++)
                                 {
-                                    dummy1[i] = 255;
+                                    previewPixels[i] = 255;
                                 }
 
                                 BitmapSource image1;
@@ -484,7 +484,7 @@ namespace WelviMex.ColymPrinterApp
                              bitmapFrame.DpiY,
                              pxFormat,
                              null,
-                             dummy1,
+                             previewPixels,
                              stride);
                                 double dLargest = Math.Max(image1.Width, image1.Height);
                                 // The longest side of the thumbnail is scaled to 50 units. Max
