@@ -65,7 +65,7 @@ namespace WelviMex.ComServer
             myPrintConfig.SetFileDlgDefaults(openFileDialog1);
 
             DialogResult dr = openFileDialog1.ShowDialog();
-            string fileToOpen = openFileDialog1.FileName; ;
+            string fileToOpen = openFileDialog1.FileName;
             if (dr == DialogResult.OK)
             {
 
@@ -250,7 +250,7 @@ namespace WelviMex.ComServer
         /// <returns>Index in MRU list or -1 if file name is not contained in the MRU list.</returns>
         public int GetMRUIndexOfFileName(string fileName)
         {
-            int nIndex = myPrintConfig.DocMruList.GetIndexOfItem(fileName); ;
+            int nIndex = myPrintConfig.DocMruList.GetIndexOfItem(fileName);
 
             // If not found and file exists, add it.
             if (nIndex < 0)
@@ -263,7 +263,7 @@ namespace WelviMex.ComServer
                         string description = pc.Description;
                         // Finding a file through this method also adds it to the in-memory MRU
                         // list. The list is persisted only by SaveMRUList.
-                        nIndex = myPrintConfig.DocMruList.AddOrUpdateMruItem(fileName, description, false, false); ;
+                        nIndex = myPrintConfig.DocMruList.AddOrUpdateMruItem(fileName, description, false, false);
                     }
                     catch (Exception)
                     {
